@@ -1,0 +1,8 @@
+using UnityEngine;
+ 
+/// <summary>
+/// Declares no members or behaviour.
+/// </summary>
+public class ExportAssetBundles 
+{
+}
