@@ -4,6 +4,8 @@ using UnityEngine;
 [Serializable]
 public partial class WaterScrollOffset : MonoBehaviour
 {
+		public float scrollSpeedx;
+		public float scrollSpeedy;
 		public WaterScrollOffset()
 		{
 				this.scrollSpeedx = 0.25f;

@@ -21,7 +21,8 @@ public class Costume {
 		public enum EquipSlot
 		{
 			Head,	
-			Back
+			Back,
+			Hand
 		}
 		public EquipSlot equipSlot;
 		public string resourceName;

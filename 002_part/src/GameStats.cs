@@ -394,6 +394,8 @@ public class GameStats : MonoBehaviour
 	{
 		// The key has the form "Costume<pet>-<costume>", for example "Costume1-2".
 		PlayerPrefs.SetInt(COSTUME_KEY + petIndex.ToString() + '-' + costumeIndex.ToString(), UNLOCKED);
+		if (saveSelection)
+			SaveCostumeSelection(costumeIndex);
 	}
 	
 	/// <summary>

@@ -241,7 +241,7 @@ public class PlayerController : MonoBehaviour {
         if (suctionWind != null) {
             // If several Hand slots exist, the wind ends up on the last one.
             for (int i = 0; i < equipSlots.Length; i++) {
-                if (equipSlots[i].equipSlotType == AttachmentPoint.AttachmentType.Hand) {
+                if (equipSlots[i].equipSlotType == Costume.CostumePiece.EquipSlot.Hand) {
                     suctionWind.transform.position = equipSlots[i].transform.position;
                     suctionWind.transform.parent = equipSlots[i].transform;
                 }

@@ -166,6 +166,12 @@ public class TouchInputManager : MonoBehaviour
 	{
 		return (currentEvent == TouchInputEvent.Tap);
 	}
+
+	public bool DidTouchStart(out Vector2 touchPosition)
+	{
+		touchPosition = GetLastSwipeStart();
+		return (currentEvent == TouchInputEvent.TouchStart);
+	}
 	
 	public Swipe GetLastSwipe()
 	{
