@@ -11,6 +11,8 @@ public static class Boot
 	{
 		Screen.SetResolution(768, 1024, true);
 		UnityEngine.Random.seed = 1;
+		Physics.IgnoreLayerCollision(PlayerController.JUMPING_LAYER, Levels.LowObstacles);
+		Physics.IgnoreLayerCollision(PlayerController.SLIDING_LAYER, Levels.HighObstacles);
 		Engine.RegisterScene(0, MenuScene.Build);
 		Engine.RegisterScene(1, RunScene.Build);
 		MenuScene.RegisterResources();

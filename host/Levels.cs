@@ -8,6 +8,9 @@ using UnityEngine;
 
 public static class Levels
 {
+	// Layers of the project's collision matrix: a jumping pet passes over low obstacles, a sliding one under high ones.
+	public const int LowObstacles = 14;
+	public const int HighObstacles = 15;
 	const float Half = 10f;
 	const float TurnHalf = 6f;
 	const float StepRise = 0.5f;
@@ -90,9 +93,10 @@ public static class Levels
 		section.foodPaths = Append(section.foodPaths, food);
 	}
 
-	static GameObject Block(Section section, string name, string tag, float x, float z, float width, float height, float depth, float y = 0f)
+	static GameObject Block(Section section, string name, string tag, float x, float z, float width, float height, float depth, float y = 0f, int layer = 0)
 	{
 		GameObject block = Boot.Child(section.transform, name, x, y, z);
+		block.layer = layer;
 		Boot.Box(block, new Vector3(width, height, depth), new Vector3(0f, height * 0.5f, 0f), tag);
 		Boot.Look(block, name);
 		return block;
@@ -136,7 +140,7 @@ public static class Levels
 		Section section = Straight(name);
 		Food(section, 0f, -Half + 1f, Half - 1f);
 		Food(section, -1.2f, -Half + 1f, Half - 1f);
-		Block(section, "HalfWall", "HalfWall", -1.2f, 2f, 1.2f, 0.8f, 0.4f);
+		Block(section, "HalfWall", "HalfWall", -1.2f, 2f, 1.2f, 0.8f, 0.4f, 0f, LowObstacles);
 		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, 6f).transform;
 		return section.gameObject;
 	}
@@ -146,7 +150,8 @@ public static class Levels
 		Section section = Straight(name);
 		Food(section, 0f, -Half + 1f, Half - 1f);
 		Block(section, "Wall", "Wall", 1.2f, 0f, 1.2f, 2.5f, 0.6f);
-		Block(section, "Glue", "Liquid", -1.2f, 5f, 1.2f, 0.1f, 2f);
+		Block(section, "Glue", "Liquid", -1.2f, 5f, 1.2f, 0.1f, 2f, 0f, LowObstacles);
+		Block(section, "Table", "Wall", -1.2f, -5f, 1.2f, 1.7f, 1f, 0.8f, HighObstacles);
 		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, -6f).transform;
 		return section.gameObject;
 	}
@@ -190,8 +195,8 @@ public static class Levels
 			spots.Add(Boot.Child(spawnerObject.transform, "Spot", z < 0f ? -1.2f : 1.2f, 0f, z + 1f).transform);
 		}
 		spawner.spawnLocations = spots.ToArray();
-		GameObject stool = Block(section, "Stool", "HalfWall", 0f, 0f, 1.2f, 0.8f, 0.4f);
-		GameObject ball = Block(section, "Ball", "HalfWall", 0f, 0f, 1f, 0.8f, 0.8f);
+		GameObject stool = Block(section, "Stool", "HalfWall", 0f, 0f, 1.2f, 0.8f, 0.4f, 0f, LowObstacles);
+		GameObject ball = Block(section, "Ball", "HalfWall", 0f, 0f, 1f, 0.8f, 0.8f, 0f, LowObstacles);
 		ball.AddComponent<AnimatedObstacle>().obstacleAnimation = ball.AddComponent<Animator>();
 		stool.transform.parent = ball.transform.parent = spawnerObject.transform;
 		spawner.obstacles = new GameObject[] { stool, ball };

@@ -72,7 +72,7 @@ public static class Program
 				Touches(ScreenPoint(Screen.width * 0.5f, Screen.height * 0.5f), direction * 75f, 4);
 				break;
 			case "tilt":
-				Input.gyro.attitude = Quaternion.Euler(n[2], 0f, n[1]);
+				Input.gyro.attitude = Quaternion.Euler(n[2], n[1], 0f);
 				Input.gyro.gravity = Input.gyro.attitude * Vector3.down;
 				Frames(1);
 				break;
@@ -124,10 +124,11 @@ public static class Program
 	{
 		MainMenuUI menu = UnityEngine.Object.FindObjectOfType<MainMenuUI>();
 		string status = "[scene " + Application.loadedLevel + " | menu " + (menu != null ? menu.uiState.ToString() : "-")
-			+ " | pet " + PetSelector.selectedPetType + " | costume " + GameStats.GetCostumeSelection() + " | colour " + ColorPicker.selectedTextureIndex
+			+ " | pet " + PetSelector.selectedPetType + " | costume " + (PetSelector.petSelector != null ? PetSelector.petSelector.costumeIndex : GameStats.GetCostumeSelection())
+			+ " | colour " + (ColorPicker.selectedTexture != null ? ColorPicker.selectedTexture.name : "-")
 			+ " | power-up " + PetSelector.selectedPowerUp + " | food " + GameStats.FoodTotal() + " | treats " + GameStats.TreatTotal();
 		PlayerController pet = PlayerController.playerController;
-		ThingMover mover = UnityEngine.Object.FindObjectOfType<ThingMover>();
+		ThingMover mover = RunScene.Mover;
 		if (Application.loadedLevel == 1 && pet != null)
 		{
 			List<string> powerUps = new List<string>();

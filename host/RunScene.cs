@@ -8,6 +8,8 @@ public static class RunScene
 {
 	static GameObject[] pelletPrefabs;
 
+	public static ThingMover Mover { get; private set; }
+
 	public static void RegisterResources()
 	{
 		pelletPrefabs = new GameObject[4];
@@ -80,7 +82,7 @@ public static class RunScene
 		GameObject moverObject = new GameObject("ThingMover");
 		Boot.Box(moverObject, new Vector3(0.2f, 4f, 0.2f), Vector3.zero, null, true);
 		moverObject.AddComponent<Rigidbody>();
-		ThingMover mover = moverObject.AddComponent<ThingMover>();
+		ThingMover mover = Mover = moverObject.AddComponent<ThingMover>();
 		mover.sectionContainer = sections.transform;
 		mover.coinPrefab = pelletPrefabs;
 		mover.spawnPos = Boot.Child(moverObject.transform, "SpawnPoint", 0f, -50f, 0f).transform;

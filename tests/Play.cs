@@ -1,6 +1,8 @@
 // Test helper: a fresh start of the game as the host starts it (the previous one quit, every static of the game and
 // the plug-ins back to its first value, its own PlayerPrefs file), commands as in a session file, and frames.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -61,5 +63,108 @@ public static class Play
 	public static void Seconds(float seconds)
 	{
 		Program.Frames(Mathf.RoundToInt(seconds / Program.FrameTime));
+	}
+
+	public static readonly Vector2 PlayButton = new Vector2(0.5127f, 0.2248f), MenuButton = new Vector2(0.5127f, 0.021f), BackButton = new Vector2(0f, 0.021f);
+
+	public static MainMenuUI Menu
+	{
+		get { return UnityEngine.Object.FindObjectOfType<MainMenuUI>(); }
+	}
+
+	public static List<DrawCall> Drawn(string name)
+	{
+		return Graphics.drawList.FindAll(draw => draw.name == name);
+	}
+
+	public static void Click(Rect rect)
+	{
+		Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", rect.center.x, rect.center.y));
+	}
+
+	public static void Click(string name, int nth = 0)
+	{
+		Click(Drawn(name)[nth].rect);
+	}
+
+	// The menu's lower buttons share one sheet; its source rectangle tells them apart.
+	public static bool Shows(Vector2 sheetButton)
+	{
+		return Drawn("lowerButtonSheet").Exists(draw => Mathf.Abs(draw.source.x - sheetButton.x) < 0.01f && Mathf.Abs(draw.source.y - sheetButton.y) < 0.01f);
+	}
+
+	public static void Click(Vector2 sheetButton)
+	{
+		Click(Drawn("lowerButtonSheet").Find(draw => Mathf.Abs(draw.source.x - sheetButton.x) < 0.01f && Mathf.Abs(draw.source.y - sheetButton.y) < 0.01f).rect);
+	}
+
+	// The numbers the menu drew with its digit sheet, in drawing order: a digit's cell in the sheet tells which it is.
+	public static List<int> Numbers()
+	{
+		List<int> numbers = new List<int>();
+		float lastY = float.NaN, lastX = float.NaN;
+		foreach (DrawCall draw in Drawn("upgradeDescriptionTextures"))
+		{
+			bool small = Mathf.Abs(draw.source.width - 0.03125f) < 0.001f;
+			if (!small && Mathf.Abs(draw.source.width - 0.1f) > 0.001f)
+			{
+				continue;
+			}
+			int digit = small ? Mathf.RoundToInt(draw.source.x / 0.03125f) : Mathf.RoundToInt((draw.source.x - 0.5f) / 0.1f) + (draw.source.y < 0.1f ? 5 : 0);
+			if (draw.rect.y == lastY && draw.rect.x > lastX)
+			{
+				numbers[numbers.Count - 1] = numbers[numbers.Count - 1] * 10 + digit;
+			}
+			else
+			{
+				numbers.Add(digit);
+			}
+			lastY = draw.rect.y;
+			lastX = draw.rect.x;
+		}
+		return numbers;
+	}
+
+	public static PlayerController Pet
+	{
+		get { return PlayerController.playerController; }
+	}
+
+	public static ThingMover Mover
+	{
+		get { return RunScene.Mover; }
+	}
+
+	// From the title straight into a run, as Play does.
+	public static void StartRun(bool samePlayer = false)
+	{
+		Start(samePlayer);
+		Seconds(0.1f);
+		Click(PlayButton);
+		Seconds(0.1f);
+	}
+
+	// Runs frame by frame like a player watching the screen: a swipe for each turn marker coming up in the pet's lane,
+	// until the condition holds or the time is up. Returns whether the condition came true.
+	public static bool Autopilot(float seconds, Func<bool> until = null)
+	{
+		HashSet<Transform> taken = new HashSet<Transform>();
+		for (float end = Time.time + seconds; Time.time < end; Program.Frames(1))
+		{
+			if (until != null && until())
+			{
+				return true;
+			}
+			foreach (Section section in Mover.movingSections.ToArray())
+			{
+				Transform marker = section.turningPoint;
+				if (marker != null && marker.gameObject.activeInHierarchy && Pet.enabled && !taken.Contains(marker) && marker.position.z > 0.5f && marker.position.z < 3.5f && Mathf.Abs(marker.position.x - Pet.transform.position.x) < 1f)
+				{
+					taken.Add(marker);
+					Run(marker.gameObject.CompareTag("LeftTurn") ? "swipe left" : "swipe right");
+				}
+			}
+		}
+		return until == null || until();
 	}
 }

@@ -11,10 +11,17 @@ namespace UnityEngine
 		public string name;
 		public Rect source;
 		public bool label;
+		public Matrix4x4 matrix;
+
+		// The turn GUI.matrix gave the drawing, in degrees.
+		public float angle
+		{
+			get { return Mathf.Repeat(Mathf.Atan2(matrix.m10, matrix.m00) * Mathf.Rad2Deg, 360f); }
+		}
 
 		public override string ToString()
 		{
-			return (label ? "label \"" + name + "\"" : name) + " " + rect + (label ? string.Empty : " source " + source);
+			return (label ? "label \"" + name + "\"" : name) + " " + rect + (label ? string.Empty : " source " + source) + (angle != 0f ? " turned " + angle.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) : string.Empty);
 		}
 	}
 
@@ -29,7 +36,7 @@ namespace UnityEngine
 
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder)
 		{
-			drawList.Add(new DrawCall { rect = screenRect, name = texture == null ? "null" : texture.name, source = sourceRect });
+			drawList.Add(new DrawCall { rect = screenRect, name = texture == null ? "null" : texture.name, source = sourceRect, matrix = GUI.matrix });
 		}
 	}
 
@@ -44,7 +51,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
-			Graphics.drawList.Add(new DrawCall { rect = position, name = text, label = true });
+			Graphics.drawList.Add(new DrawCall { rect = position, name = text, label = true, matrix = matrix });
 		}
 	}
 

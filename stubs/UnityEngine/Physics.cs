@@ -111,6 +111,26 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static HashSet<long> touching = new HashSet<long>();
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+		// The project's layer collision matrix: colliders on two ignored layers never touch.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int pair = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+			if (ignore)
+			{
+				ignoredLayers.Add(pair);
+			}
+			else
+			{
+				ignoredLayers.Remove(pair);
+			}
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			return ignoredLayers.Contains(Mathf.Min(a.gameObject.layer, b.gameObject.layer) * 32 + Mathf.Max(a.gameObject.layer, b.gameObject.layer));
+		}
 
 		static List<Collider> Colliders(int layerMask)
 		{
@@ -143,7 +163,7 @@ namespace UnityEngine
 			{
 				for (int j = 0; moving[i] && j < count; j++)
 				{
-					if ((moving[j] && j < i) || colliders[i].gameObject == colliders[j].gameObject || !Overlap(min[i], max[i], min[j], max[j]))
+					if ((moving[j] && j < i) || colliders[i].gameObject == colliders[j].gameObject || Ignored(colliders[i], colliders[j]) || !Overlap(min[i], max[i], min[j], max[j]))
 					{
 						continue;
 					}
@@ -208,6 +228,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			touching.Clear();
+			ignoredLayers.Clear();
 		}
 	}
 }
