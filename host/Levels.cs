@@ -123,6 +123,7 @@ public static class Levels
 		Section section = Piece(name, Section.SectionType.Straight, -Half, Half);
 		Connector(section, 0f, Half, 0f);
 		Disabler(section);
+		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, 6f).transform;
 		return section;
 	}
 
@@ -141,7 +142,6 @@ public static class Levels
 		Food(section, 0f, -Half + 1f, Half - 1f);
 		Food(section, -1.2f, -Half + 1f, Half - 1f);
 		Block(section, "HalfWall", "HalfWall", -1.2f, 2f, 1.2f, 0.8f, 0.4f, 0f, LowObstacles);
-		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, 6f).transform;
 		return section.gameObject;
 	}
 
@@ -152,7 +152,6 @@ public static class Levels
 		Block(section, "Wall", "Wall", 1.2f, 0f, 1.2f, 2.5f, 0.6f);
 		Block(section, "Glue", "Liquid", -1.2f, 5f, 1.2f, 0.1f, 2f, 0f, LowObstacles);
 		Block(section, "Table", "Wall", -1.2f, -5f, 1.2f, 1.7f, 1f, 0.8f, HighObstacles);
-		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, -6f).transform;
 		return section.gameObject;
 	}
 
@@ -246,12 +245,12 @@ public static class Levels
 		GameObject puddle = Boot.Child(section.transform, "Puddle", -1.2f, 0.01f, 0f);
 		Boot.Look(puddle, "puddle_water");
 		puddle.AddComponent<WaterScrollOffset>();
-		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, 4f).transform;
 		return section.gameObject;
 	}
 
 	// The corner is at the pivot: the marker there (layer 16, tagged for the turn) is where the run turns, and a wall
-	// beyond it stops a pet that did not turn.
+	// beyond it stops a pet that did not turn; it stands far enough out that the box around it, swung with the turn,
+	// passes clear of the pet.
 	static GameObject TurnSection(string name, Section.SectionType type)
 	{
 		Section section = Piece(name, type, -TurnHalf, 2f);
@@ -268,7 +267,7 @@ public static class Levels
 		marker.layer = 16;
 		Boot.Box(marker, new Vector3(4f, 1f, 1f), new Vector3(0f, 0.5f, 0f), tag);
 		section.turningPoint = marker.transform;
-		Block(section, "CornerWall", "Wall", 0f, 2.5f, 4f, 2.5f, 1f);
+		Block(section, "CornerWall", "Wall", 0f, 3.5f, 4f, 2.5f, 1f);
 		Food(section, 0f, -TurnHalf + 1f, -1f);
 		return section.gameObject;
 	}

@@ -148,7 +148,6 @@ public static class Play
 	// until the condition holds or the time is up. Returns whether the condition came true.
 	public static bool Autopilot(float seconds, Func<bool> until = null)
 	{
-		HashSet<Transform> taken = new HashSet<Transform>();
 		for (float end = Time.time + seconds; Time.time < end; Program.Frames(1))
 		{
 			if (until != null && until())
@@ -158,9 +157,8 @@ public static class Play
 			foreach (Section section in Mover.movingSections.ToArray())
 			{
 				Transform marker = section.turningPoint;
-				if (marker != null && marker.gameObject.activeInHierarchy && Pet.enabled && !taken.Contains(marker) && marker.position.z > 0.5f && marker.position.z < 3.5f && Mathf.Abs(marker.position.x - Pet.transform.position.x) < 1f)
+				if (marker != null && marker.gameObject.activeInHierarchy && Pet.enabled && marker.position.z > 0.5f && marker.position.z < 3.5f + Pet.Speed * Time.timeScale * 0.1f && Mathf.Abs(marker.position.x - Pet.transform.position.x) < 1f)
 				{
-					taken.Add(marker);
 					Run(marker.gameObject.CompareTag("LeftTurn") ? "swipe left" : "swipe right");
 				}
 			}

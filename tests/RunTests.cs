@@ -102,4 +102,279 @@ public class RunTests
 		Assert.False(walls.northWall.gameObject.activeSelf);
 		Assert.False(Play.Pet.dead);
 	}
+
+	// Each frame, which pellets left the moving list and where they last were: beside the pet means eaten.
+	class PelletWatch
+	{
+		readonly Dictionary<FoodPellet, Vector3> last = new Dictionary<FoodPellet, Vector3>();
+		public readonly List<FoodPellet> eaten = new List<FoodPellet>();
+		public readonly List<FoodPellet> passed = new List<FoodPellet>();
+		public bool reused;
+
+		public void Frame()
+		{
+			List<FoodPellet> moving = Play.Mover.movingCoins;
+			foreach (KeyValuePair<FoodPellet, Vector3> pellet in last)
+			{
+				if (!moving.Contains(pellet.Key))
+				{
+					(pellet.Value.z > -5f || pellet.Value.z < -90f ? eaten : passed).Add(pellet.Key);
+				}
+			}
+			last.Clear();
+			foreach (FoodPellet pellet in moving)
+			{
+				reused |= !last.ContainsKey(pellet) && passed.Contains(pellet);
+				last[pellet] = pellet.transform.position;
+			}
+		}
+	}
+
+	[Fact]
+	public void R3_PelletsAreEatenForTheirTypesValueFillingTheMeterAndPassedOnesAreReused()
+	{
+		Play.StartRun();
+		PelletWatch watch = new PelletWatch();
+		bool sounded = false;
+		Assert.True(Play.Autopilot(90f, () =>
+		{
+			watch.Frame();
+			sounded |= Play.Pet.foodAudio.isPlaying;
+			return watch.reused && watch.eaten.Exists(pellet => pellet.foodType > 0);
+		}));
+		int value = 0;
+		foreach (FoodPellet pellet in watch.eaten)
+		{
+			value += FoodPellet.GetFoodValue(pellet.foodType);
+		}
+		Assert.Equal(value, Play.Pet.coinCount);
+		Assert.Equal(Mathf.Min(100f, watch.eaten.Count * 0.5f), Play.Pet.meterValue);
+		Assert.True(sounded);
+	}
+
+	static bool Running()
+	{
+		return Play.Pet.enabled && !Play.Pet.dead && Play.Pet.Speed > 0f && Play.Pet.turnState == PlayerController.TurnState.None;
+	}
+
+	static bool MarkerNear()
+	{
+		return Play.Mover.movingSections.Exists(section => section.turningPoint != null && section.turningPoint.gameObject.activeInHierarchy && section.turningPoint.position.z > -1f && section.turningPoint.position.z < 10f);
+	}
+
+	// With the meter upgraded to fill at twice the rate and the power-up chosen, a run until the meter is full.
+	static void FillMeter(PetSelector.PowerUpType powerUp)
+	{
+		Play.Start();
+		PlayerPrefs.SetInt("Upgrade0", 5);
+		PlayerPrefs.SetInt("PowerUp" + (int)powerUp, 2);
+		Play.StartRun(true);
+		Assert.Equal(powerUp, PetSelector.selectedPowerUp);
+		Assert.True(Play.Autopilot(120f, () => Play.Pet.GetMeterPercent() >= 1f && Running() && !MarkerNear()));
+	}
+
+	[Theory]
+	[InlineData(PetSelector.PowerUpType.Shield)]
+	[InlineData(PetSelector.PowerUpType.Slow)]
+	[InlineData(PetSelector.PowerUpType.Dash)]
+	[InlineData(PetSelector.PowerUpType.Magnet)]
+	public void R4_ADoubleTapOnAFullMeterStartsThePowerUpWhichEmptiesTheMeterAtItsEnd(PetSelector.PowerUpType powerUp)
+	{
+		FillMeter(powerUp);
+		PlayerController pet = Play.Pet;
+		Play.Run("tap 70 150");
+		Assert.Equal(100f, pet.meterValue);
+		Play.Run("tap 70 150");
+		switch (powerUp)
+		{
+			case PetSelector.PowerUpType.Shield:
+				Assert.True(pet.shield.activeSelf && pet.partialInvincible);
+				Play.Run("swipe left");
+				Assert.False(pet.halfDead);
+				Assert.False(pet.shield.activeSelf);
+				break;
+			case PetSelector.PowerUpType.Slow:
+				Play.Seconds(0.3f);
+				Assert.InRange(Time.timeScale, 0.5f, 0.6f);
+				break;
+			case PetSelector.PowerUpType.Dash:
+				Play.Seconds(0.3f);
+				Assert.InRange(Time.timeScale, 1.9f, 2f);
+				Assert.True(pet.invincible && pet.autoTurn && pet.dashWind.activeSelf);
+				ThingMover.ScrollDirection heading = Play.Mover.currentScrollDirection;
+				int turns = 0;
+				for (int frame = 0; frame < 135; frame++, Play.Seconds(1f / 30f))
+				{
+					turns += heading != Play.Mover.currentScrollDirection ? 1 : 0;
+					heading = Play.Mover.currentScrollDirection;
+				}
+				Assert.False(pet.dead);
+				Assert.True(turns > 0);
+				break;
+			case PetSelector.PowerUpType.Magnet:
+				Assert.True(pet.magnet.magnetized && pet.suctionWind.activeSelf);
+				Assert.Equal(Costume.CostumePiece.EquipSlot.Hand, pet.suctionWind.transform.parent.GetComponent<AttachmentPoint>().equipSlotType);
+				Dictionary<FoodPellet, float> seenAt = new Dictionary<FoodPellet, float>();
+				PelletWatch watch = new PelletWatch();
+				Play.Autopilot(10f, () =>
+				{
+					watch.Frame();
+					foreach (FoodPellet pellet in Play.Mover.movingCoins)
+					{
+						if (!seenAt.ContainsKey(pellet))
+						{
+							seenAt[pellet] = pellet.transform.position.x;
+						}
+					}
+					return false;
+				});
+				Assert.Contains(watch.eaten, pellet => seenAt.ContainsKey(pellet) && Mathf.Abs(seenAt[pellet]) > 1f);
+				break;
+		}
+		Assert.Equal(powerUp == PetSelector.PowerUpType.Shield ? 0f : 100f, pet.meterValue);
+		Assert.True(Play.Autopilot(6f, () => Time.timeScale == 1f && !pet.partialInvincible && !pet.invincible && !pet.magnet.magnetized));
+		Assert.Equal(0f, pet.meterValue);
+	}
+
+	static List<PetSelector.PowerUpType> ActivePowerUps()
+	{
+		List<PetSelector.PowerUpType> types = new List<PetSelector.PowerUpType>();
+		foreach (PowerUpEffect effect in (List<PowerUpEffect>)typeof(PlayerController).GetField("powerUps", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Play.Pet))
+		{
+			types.Add(effect.GetPowerUpType);
+		}
+		return types;
+	}
+
+	[Fact]
+	public void R4_PickupsOnTheTrackGiveAPowerUpOrATreatAndLeaveTheMeter()
+	{
+		Play.StartRun();
+		UnityEngine.Random.seed = 4;
+		Dictionary<PowerUpPickup, float> last = new Dictionary<PowerUpPickup, float>();
+		bool treat = false, powerUp = false;
+		int treats = 0;
+		float meter = 0f;
+		Assert.True(Play.Autopilot(200f, () =>
+		{
+			foreach (KeyValuePair<PowerUpPickup, float> pickup in last)
+			{
+				if (!Play.Mover.movingPowerUps.Contains(pickup.Key) && pickup.Value > -5f)
+				{
+					if (pickup.Key.powerUpType == PetSelector.PowerUpType.Treat)
+					{
+						Assert.Equal(treats + 1, GameStats.TreatTotal());
+						treat = true;
+					}
+					else
+					{
+						Assert.Contains(pickup.Key.powerUpType, ActivePowerUps());
+						Assert.True(Play.Pet.meterValue >= meter);
+						powerUp = true;
+					}
+				}
+			}
+			last.Clear();
+			foreach (PowerUpPickup pickup in Play.Mover.movingPowerUps)
+			{
+				last[pickup] = pickup.transform.position.z;
+			}
+			treats = GameStats.TreatTotal();
+			meter = Play.Pet.meterValue;
+			return treat && powerUp;
+		}));
+	}
+
+	// Tilts into the side lane of the nearest obstacle ahead with the tag, else runs in the middle lane.
+	static bool Steer(string tag)
+	{
+		float lane = 0f;
+		foreach (Section section in Play.Mover.movingSections)
+		{
+			foreach (Collider obstacle in section.GetComponentsInChildren<Collider>())
+			{
+				Vector3 at = obstacle.transform.position;
+				if (obstacle.CompareTag(tag) && at.z > 0.5f && at.z < 8f && Mathf.Abs(at.x) > 0.5f && Mathf.Abs(at.x) < 2f)
+				{
+					lane = at.x;
+				}
+			}
+		}
+		Play.Run(lane > 0f ? "tilt 30 0" : lane < 0f ? "tilt -30 0" : "tilt 0 0");
+		return Play.Pet.dead || Play.Pet.halfDead;
+	}
+
+	[Fact]
+	public void R5_AHalfWallTripsAndBringsTheHandAndASecondTripGetsThePetCaught()
+	{
+		Play.StartRun();
+		Assert.True(Play.Autopilot(120f, () => Steer("HalfWall")));
+		PlayerController pet = Play.Pet;
+		Assert.True(pet.halfDead && !pet.dead);
+		Assert.True(pet.playerAnimation.GetBool("Trip"));
+		Assert.True(pet.meterValue < 1f);
+		Assert.Equal(HandController.HandState.Entering, pet.handController.handstate);
+		Play.Run("tilt 0 0");
+		Play.Autopilot(1f);
+		Assert.Equal(HandController.HandState.Visible, pet.handController.handstate);
+		Assert.True(Play.Autopilot(5f, () => !MarkerNear() && !pet.turnProtection));
+		Play.Run("swipe left");
+		Assert.True(pet.dead);
+		Assert.True(pet.playerAnimation.GetBool("Caught"));
+		Assert.Equal(HandController.HandState.Grab, pet.handController.handstate);
+		Assert.Equal("kid_catch_hamster", Play.Menu.scoreScreenBanner.name);
+	}
+
+	[Theory]
+	[InlineData("Wall", "WallHit1", "kid_hit_hamster")]
+	[InlineData("Liquid", "Stuck", "kid_stick_hamster")]
+	[InlineData("LevelWall", "Caught", "kid_catch_hamster")]
+	public void R5_AWallGlueOrLevelWallEndsTheRun(string hazard, string animation, string banner)
+	{
+		Play.StartRun();
+		Assert.True(Play.Autopilot(200f, () => Steer(hazard)));
+		Assert.True(Play.Pet.dead);
+		Assert.True(Play.Pet.playerAnimation.GetBool(animation));
+		Assert.Equal(banner, Play.Menu.scoreScreenBanner.name);
+	}
+
+	[Fact]
+	public void R5_TheContinueScreenCostsTreatsDoublingAndTheScoreScreenBanksTheFood()
+	{
+		Play.StartRun();
+		Assert.True(Play.Autopilot(200f, () => Steer("Wall")));
+		Play.Run("tilt 0 0");
+		Assert.Equal(MainMenuUI.UIState.Hidden, Play.Menu.uiState);
+		Play.Seconds(1.7f);
+		Assert.Equal(MainMenuUI.UIState.Continue, Play.Menu.uiState);
+		Assert.Equal(new List<int> { 1 }, Play.Numbers());
+		Play.Click("yesButton");
+		Assert.True(Play.Pet.dead);
+		Unibiller.CreditBalance("Treats", 1);
+		Play.Click("yesButton");
+		Assert.False(Play.Pet.dead);
+		Assert.Equal(MainMenuUI.UIState.Playing, Play.Menu.uiState);
+		Assert.Equal(0, GameStats.TreatTotal());
+		Assert.Equal(2, Play.Pet.GetContinueCost());
+		Assert.True(Play.Autopilot(200f, () => Steer("Wall")));
+		Play.Run("tilt 0 0");
+		Play.Seconds(1.8f);
+		Assert.Equal(new List<int> { 2 }, Play.Numbers());
+		Play.Seconds(6f);
+		Assert.Equal(MainMenuUI.UIState.Score, Play.Menu.uiState);
+		int distance = (int)Play.Mover.distanceCovered, food = Play.Pet.coinCount;
+		Assert.Equal(new List<int> { distance + food, distance, food }, Play.Numbers());
+		Assert.Equal(food, GameStats.FoodTotal());
+		Assert.Equal(new int[] { distance + food, distance, food, 1, distance, food }, new int[] { GameStats.GetStat(GameStats.StatType.HighScore), GameStats.GetStat(GameStats.StatType.LongestRun), GameStats.GetStat(GameStats.StatType.MostFood), GameStats.GetStat(GameStats.StatType.TotalRuns), GameStats.GetStat(GameStats.StatType.TotalDistance), GameStats.GetStat(GameStats.StatType.TotalFood) });
+		Play.Click("playAgainButtonTexture");
+		Play.Seconds(1f);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.False(Play.Pet.dead);
+		Assert.True(Play.Mover.distanceCovered < 10f);
+		Assert.True(Play.Autopilot(200f, () => Steer("Wall")));
+		Play.Seconds(8f);
+		Play.Click(Play.MenuButton);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Equal(2, GameStats.GetStat(GameStats.StatType.TotalRuns));
+	}
 }
