@@ -18,8 +18,8 @@ public static class Levels
 
 	public static void Register()
 	{
-		RegisterLevel("Bedroom", LevelAssets.LevelType.Bedroom, 6, new Func<string, GameObject>[] { HalfWallStraight, WallStraight, PropStraight, CurveStraight, LevelWallStraight });
-		RegisterLevel("Yard", LevelAssets.LevelType.Yard, 4, new Func<string, GameObject>[] { PuddleStraight, HalfWallStraight, WallStraight });
+		RegisterLevel("Bedroom", LevelAssets.LevelType.Bedroom, 6, new Func<string, GameObject>[] { HalfWallStraight, WallStraight, ObstacleStraight, CurveStraight, HalfWallStraight });
+		RegisterLevel("Yard", LevelAssets.LevelType.Yard, 4, new Func<string, GameObject>[] { PuddleStraight, HalfWallStraight, WallStraight, PuddleStraight });
 		Engine.RegisterPrefab("StairStageManager", Stairs);
 	}
 
@@ -102,14 +102,6 @@ public static class Levels
 		return block;
 	}
 
-	// Switches the section off once the main camera no longer sees its far end.
-	static void Disabler(Section section)
-	{
-		GameObject marker = Boot.Child(section.transform, "FarEnd", 0f, 0f, Half);
-		Boot.Look(marker, "section_end");
-		marker.AddComponent<SectionDisabler>().sectionRoot = section.gameObject;
-	}
-
 	static T[] Append<T>(T[] array, T item)
 	{
 		T[] longer = new T[array.Length + 1];
@@ -122,8 +114,8 @@ public static class Levels
 	{
 		Section section = Piece(name, Section.SectionType.Straight, -Half, Half);
 		Connector(section, 0f, Half, 0f);
-		Disabler(section);
 		section.powerUpSpawnLocation = Boot.Child(section.transform, "PowerUpSpawn", 0f, 0f, 6f).transform;
+		Props(section);
 		return section;
 	}
 
@@ -152,40 +144,15 @@ public static class Levels
 		Block(section, "Wall", "Wall", 1.2f, 0f, 1.2f, 2.5f, 0.6f);
 		Block(section, "Glue", "Liquid", -1.2f, 5f, 1.2f, 0.1f, 2f, 0f, LowObstacles);
 		Block(section, "Table", "Wall", -1.2f, -5f, 1.2f, 1.7f, 1f, 0.8f, HighObstacles);
+		Block(section, "LevelWall", "LevelWall", 1.2f, 7f, 1.2f, 3f, 0.6f);
 		return section.gameObject;
 	}
 
-	static GameObject LevelWallStraight(string name)
+	// An obstacle spawner with side-lane spots, and a trap across the lane that a removal trigger switches off.
+	static GameObject ObstacleStraight(string name)
 	{
 		Section section = Straight(name);
 		Food(section, 0f, -Half + 1f, Half - 1f);
-		Food(section, 1.2f, -Half + 1f, -2f);
-		Block(section, "LevelWall", "LevelWall", 1.2f, 3f, 1.2f, 3f, 0.6f);
-		return section.gameObject;
-	}
-
-	// Props of every trigger type, an obstacle spawner with side-lane spots, and a trap that a removal trigger switches off.
-	static GameObject PropStraight(string name)
-	{
-		Section section = Straight(name);
-		Food(section, 0f, -Half + 1f, Half - 1f);
-		PropTrigger.TriggerType[] types = (PropTrigger.TriggerType[])Enum.GetValues(typeof(PropTrigger.TriggerType));
-		for (int i = 0; i < types.Length; i++)
-		{
-			GameObject trigger = Boot.Child(section.transform, types[i] + "Trigger", 0f, 0f, -6f + i * 3f);
-			PropTrigger propTrigger = trigger.AddComponent<PropTrigger>();
-			propTrigger.triggerType = types[i];
-			propTrigger.triggerDistance = 8f;
-			propTrigger.prop = Prop(section, types[i] + "Prop", i % 2 == 0 ? -3f : 3f, -6f + i * 3f);
-			if (types[i] == PropTrigger.TriggerType.TriggerArea)
-			{
-				Boot.Box(trigger, new Vector3(4f, 2f, 0.5f), new Vector3(0f, 1f, 0f), null, true);
-			}
-			else if (types[i] == PropTrigger.TriggerType.CollisionComponent)
-			{
-				Boot.Box(trigger, new Vector3(1f, 0.2f, 0.5f), new Vector3(0f, 0.1f, 0f));
-			}
-		}
 		GameObject spawnerObject = Boot.Child(section.transform, "ObstacleSpawner");
 		ObstacleSpawner spawner = spawnerObject.AddComponent<ObstacleSpawner>();
 		List<Transform> spots = new List<Transform>();
@@ -204,6 +171,29 @@ public static class Levels
 		Boot.Box(removal, new Vector3(4f, 2f, 0.5f), new Vector3(0f, 1f, 0f), null, true);
 		removal.AddComponent<RemovalTrigger>().removalTarget = trap;
 		return section.gameObject;
+	}
+
+	// Toys beside the lane, one for each way a prop can be set off: near the camera by distance, z distance or time,
+	// by a trigger across the lane, or by a low bump the pet runs over.
+	static void Props(Section section)
+	{
+		PropTrigger.TriggerType[] types = (PropTrigger.TriggerType[])Enum.GetValues(typeof(PropTrigger.TriggerType));
+		for (int i = 0; i < types.Length; i++)
+		{
+			GameObject trigger = Boot.Child(section.transform, types[i] + "Trigger", 0f, 0f, -6f + i * 3f);
+			PropTrigger propTrigger = trigger.AddComponent<PropTrigger>();
+			propTrigger.triggerType = types[i];
+			propTrigger.triggerDistance = 8f;
+			propTrigger.prop = Prop(section, types[i] + "Prop", i % 2 == 0 ? -3f : 3f, -6f + i * 3f);
+			if (types[i] == PropTrigger.TriggerType.TriggerArea)
+			{
+				Boot.Box(trigger, new Vector3(4f, 2f, 0.5f), new Vector3(0f, 1f, 0f), null, true);
+			}
+			else if (types[i] == PropTrigger.TriggerType.CollisionComponent)
+			{
+				Boot.Box(trigger, new Vector3(1f, 0.2f, 0.5f), new Vector3(0f, 0.1f, 0f));
+			}
+		}
 	}
 
 	static PropAnimator Prop(Section section, string name, float x, float z)
@@ -250,7 +240,8 @@ public static class Levels
 
 	// The corner is at the pivot: the marker there (layer 16, tagged for the turn) is where the run turns, and a wall
 	// beyond it stops a pet that did not turn; it stands far enough out that the box around it, swung with the turn,
-	// passes clear of the pet.
+	// passes clear of the pet. The wall switches the section off once the camera no longer sees it: it only goes behind
+	// the camera when the run turned the other way at a T before reaching this corner.
 	static GameObject TurnSection(string name, Section.SectionType type)
 	{
 		Section section = Piece(name, type, -TurnHalf, 2f);
@@ -267,7 +258,7 @@ public static class Levels
 		marker.layer = 16;
 		Boot.Box(marker, new Vector3(4f, 1f, 1f), new Vector3(0f, 0.5f, 0f), tag);
 		section.turningPoint = marker.transform;
-		Block(section, "CornerWall", "Wall", 0f, 3.5f, 4f, 2.5f, 1f);
+		Block(section, "CornerWall", "Wall", 0f, 3.5f, 4f, 2.5f, 1f).AddComponent<SectionDisabler>().sectionRoot = section.gameObject;
 		Food(section, 0f, -TurnHalf + 1f, -1f);
 		return section.gameObject;
 	}
@@ -310,6 +301,12 @@ public static class Levels
 			placer.southWallPos = Boot.Child(go.transform, "SouthWallPos", 0f, 0f, -100f).transform;
 			placer.eastWallPos = Boot.Child(go.transform, "EastWallPos", 100f, 0f, 0f).transform;
 			placer.westWallPos = Boot.Child(go.transform, "WestWallPos", -100f, 0f, 0f).transform;
+			GameObject fan = Boot.Child(go.transform, "CeilingFan", 0f, 12f, 40f);
+			Boot.Look(fan, "ceiling_fan");
+			fan.AddComponent<Spin>().axis = Vector3.up;
+			GameObject tank = Boot.Child(go.transform, "FishTank", 6f, 1f, 30f);
+			Boot.Look(tank, "fish_tank_water");
+			tank.AddComponent<WaterScrollOffset>();
 		}
 		return go;
 	}

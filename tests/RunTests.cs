@@ -201,6 +201,7 @@ public class RunTests
 				Play.Seconds(0.3f);
 				Assert.InRange(Time.timeScale, 1.9f, 2f);
 				Assert.True(pet.invincible && pet.autoTurn && pet.dashWind.activeSelf);
+				Vector2 trail = pet.dashWind.GetComponent<Renderer>().materials[1].mainTextureOffset;
 				ThingMover.ScrollDirection heading = Play.Mover.currentScrollDirection;
 				int turns = 0;
 				for (int frame = 0; frame < 135; frame++, Play.Seconds(1f / 30f))
@@ -210,6 +211,7 @@ public class RunTests
 				}
 				Assert.False(pet.dead);
 				Assert.True(turns > 0);
+				Assert.NotEqual(trail, pet.dashWind.GetComponent<Renderer>().materials[1].mainTextureOffset);
 				break;
 			case PetSelector.PowerUpType.Magnet:
 				Assert.True(pet.magnet.magnetized && pet.suctionWind.activeSelf);
@@ -288,13 +290,18 @@ public class RunTests
 	// Tilts into the side lane of the nearest obstacle ahead with the tag, else runs in the middle lane.
 	static bool Steer(string tag)
 	{
+		return Steer(obstacle => obstacle.CompareTag(tag));
+	}
+
+	static bool Steer(System.Predicate<Collider> target)
+	{
 		float lane = 0f;
 		foreach (Section section in Play.Mover.movingSections)
 		{
 			foreach (Collider obstacle in section.GetComponentsInChildren<Collider>())
 			{
 				Vector3 at = obstacle.transform.position;
-				if (obstacle.CompareTag(tag) && at.z > 0.5f && at.z < 8f && Mathf.Abs(at.x) > 0.5f && Mathf.Abs(at.x) < 2f)
+				if (target(obstacle) && at.z > 0.5f && at.z < 8f && Mathf.Abs(at.x) > 0.5f && Mathf.Abs(at.x) < 2f)
 				{
 					lane = at.x;
 				}
@@ -376,5 +383,89 @@ public class RunTests
 		Play.Click(Play.MenuButton);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal(2, GameStats.GetStat(GameStats.StatType.TotalRuns));
+	}
+
+	[Fact]
+	public void R6_TheHudDrawsTheMeterFillTheIconTheTurningWheelDistanceAndScore()
+	{
+		FillMeter(PetSelector.PowerUpType.Slow);
+		DrawCall fill = Play.Drawn("meterFillTex")[0], meter = Play.Drawn("meterTex")[0];
+		Assert.Equal(meter.rect.height * 0.81f, fill.rect.height, 1);
+		Assert.Equal(0.8f, fill.source.y, 2);
+		Assert.Single(Play.Drawn("hud_powerup_slow_full"));
+		Assert.True(Graphics.drawList.Exists(draw => draw.label && draw.name == (int)Play.Mover.distanceCovered + "cm"));
+		Assert.True(Graphics.drawList.Exists(draw => draw.label && draw.name == Play.Pet.coinCount.ToString()));
+		float angle = Play.Drawn("wheelTex")[0].angle, turnRate = Play.Pet.Speed / 25f * 60f, start = Time.time;
+		Play.Autopilot(1f);
+		Assert.InRange(Play.Drawn("wheelTex")[0].angle - Mathf.Repeat(angle - turnRate * (Time.time - start), 360f), -0.5f, 0.5f);
+		Assert.True(Play.Autopilot(3f, () => Running() && !MarkerNear()));
+		Play.Run("tap 70 150", "tap 70 150");
+		HashSet<string> icons = new HashSet<string>();
+		Assert.True(Play.Autopilot(6f, () =>
+		{
+			icons.Add(Play.Drawn("hud_powerup_slow").Count > 0 ? "uncharged" : "charged");
+			return Play.Pet.meterValue == 0f;
+		}));
+		Assert.Equal(2, icons.Count);
+		Play.Autopilot(3f, () => Play.Pet.meterValue > 5f);
+		Assert.Single(Play.Drawn("hud_powerup_slow"));
+		Assert.Equal(Play.Pet.GetMeterPercent() * meter.rect.height * 0.81f, Play.Drawn("meterFillTex")[0].rect.height, 1);
+		Assert.Equal(0f, Play.Drawn("meterFillTex")[0].source.y, 2);
+	}
+
+	[Fact]
+	public void R9_PropsPlayAndReplayAndObstaclesTrapsUnseenSectionsAndWallsDoTheirPart()
+	{
+		Play.StartRun();
+		Transform wall = BedroomWallPlacer.bedroomWallPlacer.activeWall;
+		float wallZ = wall.position.z, speed = Play.Pet.Speed;
+		Play.Seconds(1f);
+		Assert.InRange(wallZ - wall.position.z, speed * 0.2f, speed * 0.3f);
+		Dictionary<Section, float> spawned = new Dictionary<Section, float>(), checkedAt = new Dictionary<Section, float>();
+		Dictionary<Section, int> passes = new Dictionary<Section, int>();
+		Assert.True(Play.Autopilot(300f, () =>
+		{
+			foreach (Section section in Play.Mover.movingSections)
+			{
+				PropAnimator[] props = section.GetComponentsInChildren<PropAnimator>();
+				if (props.Length == 0)
+				{
+					continue;
+				}
+				if (!spawned.ContainsKey(section) || spawned[section] != section.resetTime)
+				{
+					if (spawned.ContainsKey(section))
+					{
+						PropAnimator bump = System.Array.Find(props, prop => prop.name == "CollisionComponentProp");
+						Assert.True(bump.GetComponent<Animator>().speed == 0f && !bump.particles[0].isPlaying);
+					}
+					spawned[section] = section.resetTime;
+				}
+				else if (section.touched && section.transform.position.z < -9f && (!checkedAt.ContainsKey(section) || checkedAt[section] != section.resetTime))
+				{
+					checkedAt[section] = section.resetTime;
+					Assert.All(props, prop => Assert.True(prop.GetComponent<Animator>().speed == 1f && prop.particles[0].isPlaying));
+					passes[section] = passes.ContainsKey(section) ? passes[section] + 1 : 1;
+				}
+			}
+			return new List<int>(passes.Values).Exists(count => count == 2);
+		}));
+		Section obstacles = null;
+		Assert.True(Play.Autopilot(300f, () => (obstacles = Play.Mover.movingSections.Find(section => section.GetComponentInChildren<ObstacleSpawner>() != null && section.touched && section.transform.position.z < -9f)) != null));
+		ObstacleSpawner spawner = obstacles.GetComponentInChildren<ObstacleSpawner>();
+		Assert.NotEqual(spawner.obstacles[0].transform.parent, spawner.obstacles[1].transform.parent);
+		Assert.All(spawner.obstacles, obstacle => Assert.True(obstacle.transform.parent.gameObject.activeSelf && System.Array.IndexOf(spawner.spawnLocations, obstacle.transform.parent) >= 0));
+		Assert.False(obstacles.GetComponentInChildren<RemovalTrigger>().removalTarget.activeSelf);
+		Assert.False(Play.Pet.dead);
+
+		Assert.True(Play.Autopilot(120f, () => Play.Mover.movingSections.Exists(section => !section.gameObject.activeSelf)));
+		Section unseen = Play.Mover.movingSections.Find(section => !section.gameObject.activeSelf);
+		Transform camera = Camera.main.transform;
+		Assert.NotEqual(Section.SectionType.Straight, unseen.sectionType);
+		Assert.True(Vector3.Dot(unseen.transform.FindChild("CornerWall").position - camera.position, camera.forward) < 0f);
+
+		Assert.True(Play.Autopilot(300f, () => Steer(obstacle => obstacle.GetComponent<AnimatedObstacle>() != null)));
+		Assert.True(Play.Pet.halfDead);
+		Assert.Contains(Play.Mover.movingSections, section => section.GetComponentInChildren<AnimatedObstacle>() != null && section.GetComponentInChildren<AnimatedObstacle>().obstacleAnimation.GetBool("Hit"));
 	}
 }
