@@ -141,10 +141,10 @@ public static class Levels
 	{
 		Section section = Straight(name);
 		Food(section, 0f, -Half + 1f, Half - 1f);
-		Block(section, "Wall", "Wall", 1.2f, 0f, 1.2f, 2.5f, 0.6f);
-		Block(section, "Glue", "Liquid", -1.2f, 5f, 1.2f, 0.1f, 2f, 0f, LowObstacles);
-		Block(section, "Table", "Wall", -1.2f, -5f, 1.2f, 1.7f, 1f, 0.8f, HighObstacles);
-		Block(section, "LevelWall", "LevelWall", 1.2f, 7f, 1.2f, 3f, 0.6f);
+		Block(section, "Table", "Wall", -1.2f, -7f, 1.2f, 1.7f, 1f, 0.8f, HighObstacles);
+		Block(section, "Glue", "Liquid", -1.2f, 4f, 1.2f, 0.1f, 2f, 0f, LowObstacles);
+		Block(section, "Wall", "Wall", 1.2f, -4f, 1.2f, 2.5f, 0.6f);
+		Block(section, "LevelWall", "LevelWall", 1.2f, 6f, 1.2f, 3f, 0.6f);
 		return section.gameObject;
 	}
 

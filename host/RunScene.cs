@@ -149,7 +149,7 @@ public static class RunScene
 		follower.speed = 10f;
 		GameObject gyroDisplay = new GameObject("GyroDisplay");
 		Boot.Look(Boot.Child(gyroDisplay.transform, "Device"), "gyro_device");
-		GameObject indicator = Boot.Child(gyroDisplay.transform, "GravityIndicator");
+		GameObject indicator = new GameObject("GravityIndicator");
 		Boot.Look(indicator, "gravity_indicator");
 		gyroDisplay.AddComponent<GyroSync>().gravIndicator = indicator.transform;
 	}

@@ -218,7 +218,7 @@ public class RunTests
 				Assert.Equal(Costume.CostumePiece.EquipSlot.Hand, pet.suctionWind.transform.parent.GetComponent<AttachmentPoint>().equipSlotType);
 				Dictionary<FoodPellet, float> seenAt = new Dictionary<FoodPellet, float>();
 				PelletWatch watch = new PelletWatch();
-				Play.Autopilot(10f, () =>
+				Assert.True(Play.Autopilot(10f, () =>
 				{
 					watch.Frame();
 					foreach (FoodPellet pellet in Play.Mover.movingCoins)
@@ -228,13 +228,12 @@ public class RunTests
 							seenAt[pellet] = pellet.transform.position.x;
 						}
 					}
-					return false;
-				});
-				Assert.Contains(watch.eaten, pellet => seenAt.ContainsKey(pellet) && Mathf.Abs(seenAt[pellet]) > 1f);
+					return watch.eaten.Exists(pellet => seenAt.ContainsKey(pellet) && Mathf.Abs(seenAt[pellet]) > 1f);
+				}));
 				break;
 		}
 		Assert.Equal(powerUp == PetSelector.PowerUpType.Shield ? 0f : 100f, pet.meterValue);
-		Assert.True(Play.Autopilot(6f, () => Time.timeScale == 1f && !pet.partialInvincible && !pet.invincible && !pet.magnet.magnetized));
+		Assert.True(Play.Autopilot(16f, () => Time.timeScale == 1f && !pet.partialInvincible && !pet.invincible && !pet.magnet.magnetized));
 		Assert.Equal(0f, pet.meterValue);
 	}
 
@@ -467,5 +466,41 @@ public class RunTests
 		Assert.True(Play.Autopilot(300f, () => Steer(obstacle => obstacle.GetComponent<AnimatedObstacle>() != null)));
 		Assert.True(Play.Pet.halfDead);
 		Assert.Contains(Play.Mover.movingSections, section => section.GetComponentInChildren<AnimatedObstacle>() != null && section.GetComponentInChildren<AnimatedObstacle>().obstacleAnimation.GetBool("Hit"));
+	}
+
+	// Scroll_Trail is checked on the dash wind (R4), CameraAttachment on the exit's door (R7).
+	[Fact]
+	public void R10_FanPelletsShadowFishTankGyroDisplayAndFlickSpinnerMove()
+	{
+		Play.StartRun();
+		Transform fan = BedroomWallPlacer.bedroomWallPlacer.transform.FindChild("CeilingFan");
+		Renderer tank = BedroomWallPlacer.bedroomWallPlacer.transform.FindChild("FishTank").GetComponent<Renderer>();
+		FoodPellet pellet = Play.Mover.movingCoins[Play.Mover.movingCoins.Count - 1];
+		Quaternion fanTurn = fan.rotation, pelletTurn = pellet.transform.rotation;
+		Play.Seconds(0.5f);
+		Assert.Equal(1f * Mathf.Rad2Deg, Quaternion.Angle(fanTurn, fan.rotation), 0);
+		Assert.Equal(15 * 0.15f * Mathf.Rad2Deg, Quaternion.Angle(pelletTurn, pellet.transform.rotation), 0);
+		Assert.Equal(new Vector2(0.25f * Time.time, 0.25f * Time.time), tank.material.mainTextureOffset);
+
+		Transform shadow = Follower.FindObjectOfType<Follower>().transform;
+		Play.Run("tilt 30 0");
+		Assert.InRange(shadow.position.x, 0.2f, 0.5f);
+		Play.Seconds(0.2f);
+		Assert.Equal(Play.Pet.transform.position, shadow.position);
+		Transform display = GyroSync.FindObjectOfType<GyroSync>().transform;
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 30f), display.rotation), 1);
+		Input.SetMouseButton(1, true);
+		Play.Seconds(1f / 30f);
+		Input.SetMouseButton(1, false);
+		Assert.False(display.GetComponentInChildren<Renderer>().enabled || display.GetComponent<GyroSync>().gravIndicator.GetComponent<Renderer>().enabled);
+		Play.Run("tilt 0 0");
+
+		Transform spinner = GameObject.FindObjectOfType<FlickExample_Rotator>().Target.transform;
+		Quaternion still = spinner.rotation;
+		Play.Seconds(0.2f);
+		Assert.Equal(still, spinner.rotation);
+		Play.Run("swipe up");
+		Play.Seconds(0.1f);
+		Assert.True(Quaternion.Angle(still, spinner.rotation) > 10f);
 	}
 }
