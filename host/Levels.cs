@@ -19,7 +19,7 @@ public static class Levels
 	public static void Register()
 	{
 		RegisterLevel("Bedroom", LevelAssets.LevelType.Bedroom, 6, new Func<string, GameObject>[] { HalfWallStraight, WallStraight, ObstacleStraight, CurveStraight, HalfWallStraight });
-		RegisterLevel("Yard", LevelAssets.LevelType.Yard, 4, new Func<string, GameObject>[] { PuddleStraight, HalfWallStraight, WallStraight, PuddleStraight });
+		RegisterLevel("Yard", LevelAssets.LevelType.Yard, 4, new Func<string, GameObject>[] { PuddleStraight, HalfWallStraight, WallStraight, PuddleStraight, HalfWallStraight });
 		Engine.RegisterPrefab("StairStageManager", Stairs);
 	}
 

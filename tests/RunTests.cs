@@ -251,7 +251,7 @@ public class RunTests
 	public void R4_PickupsOnTheTrackGiveAPowerUpOrATreatAndLeaveTheMeter()
 	{
 		Play.StartRun();
-		UnityEngine.Random.seed = 4;
+		UnityEngine.Random.seed = 2;
 		Dictionary<PowerUpPickup, float> last = new Dictionary<PowerUpPickup, float>();
 		bool treat = false, powerUp = false;
 		int treats = 0;
@@ -463,9 +463,9 @@ public class RunTests
 		Assert.NotEqual(Section.SectionType.Straight, unseen.sectionType);
 		Assert.True(Vector3.Dot(unseen.transform.FindChild("CornerWall").position - camera.position, camera.forward) < 0f);
 
-		Assert.True(Play.Autopilot(300f, () => Steer(obstacle => obstacle.GetComponent<AnimatedObstacle>() != null)));
+		System.Predicate<Section> ballHit = section => section.GetComponentInChildren<AnimatedObstacle>() != null && section.GetComponentInChildren<AnimatedObstacle>().obstacleAnimation.GetBool("Hit");
+		Assert.True(Play.Autopilot(300f, () => Steer(obstacle => obstacle.GetComponent<AnimatedObstacle>() != null) && Play.Mover.movingSections.Exists(ballHit)));
 		Assert.True(Play.Pet.halfDead);
-		Assert.Contains(Play.Mover.movingSections, section => section.GetComponentInChildren<AnimatedObstacle>() != null && section.GetComponentInChildren<AnimatedObstacle>().obstacleAnimation.GetBool("Hit"));
 	}
 
 	// Scroll_Trail is checked on the dash wind (R4), CameraAttachment on the exit's door (R7).
