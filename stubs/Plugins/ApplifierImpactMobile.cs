@@ -1,7 +1,5 @@
 // Stand-in for the Applifier Impact plug-in: an ad service that fetches nothing. It keeps the delegates the game sets,
 // reports campaigns available on a later frame, and plays each shown video to its unskipped end on a later frame.
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class ApplifierImpactMobile : MonoBehaviour
@@ -20,13 +18,11 @@ public class ApplifierImpactMobile : MonoBehaviour
 	static ApplifierImpactVideoCompleted videoCompleted;
 	static ApplifierImpactVideoStarted videoStarted;
 	static bool campaignsReady;
-	static ApplifierImpactMobile instance;
-	readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
 
 	public static void setCampaignsAvailableDelegate(ApplifierImpactCampaignsAvailable action)
 	{
 		campaignsAvailable = action;
-		Later(() =>
+		NextFrame.Later(() =>
 		{
 			campaignsReady = true;
 			if (campaignsAvailable != null)
@@ -85,7 +81,7 @@ public class ApplifierImpactMobile : MonoBehaviour
 		{
 			videoStarted();
 		}
-		Later(() =>
+		NextFrame.Later(() =>
 		{
 			if (videoCompleted != null)
 			{
@@ -97,27 +93,5 @@ public class ApplifierImpactMobile : MonoBehaviour
 			}
 		});
 		return true;
-	}
-
-	static void Later(Action callback)
-	{
-		if (instance == null)
-		{
-			GameObject go = new GameObject("ApplifierImpactMobile");
-			DontDestroyOnLoad(go);
-			instance = go.AddComponent<ApplifierImpactMobile>();
-		}
-		instance.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, callback));
-	}
-
-	void Update()
-	{
-		int frame = Time.frameCount;
-		List<KeyValuePair<int, Action>> due = pending.FindAll(call => call.Key < frame);
-		pending.RemoveAll(call => call.Key < frame);
-		foreach (KeyValuePair<int, Action> call in due)
-		{
-			call.Value();
-		}
 	}
 }

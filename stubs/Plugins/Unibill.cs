@@ -63,7 +63,7 @@ public static class Unibiller
 		}
 		items = found.ToArray();
 		UnibillState state = inventory != null ? UnibillState.SUCCESS : UnibillState.CRITICAL_ERROR;
-		UnibillerQueue.Later(() =>
+		NextFrame.Later(() =>
 		{
 			if (onBillerReady != null)
 			{
@@ -97,7 +97,7 @@ public static class Unibiller
 	{
 		bool paid = nextPurchasePaid;
 		nextPurchasePaid = false;
-		UnibillerQueue.Later(() =>
+		NextFrame.Later(() =>
 		{
 			Action<PurchasableItem> answer = paid ? onPurchaseComplete : onPurchaseFailed;
 			if (answer != null)
@@ -122,34 +122,5 @@ public static class Unibiller
 	{
 		PlayerPrefs.SetInt(BalanceKey(currencyIdentifier), (int)balance);
 		PlayerPrefs.Save();
-	}
-}
-
-// Raises the queued callbacks on a later frame, from a hidden object that survives scene loads.
-class UnibillerQueue : MonoBehaviour
-{
-	static UnibillerQueue instance;
-	readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
-
-	public static void Later(Action callback)
-	{
-		if (instance == null)
-		{
-			GameObject go = new GameObject("Unibiller");
-			DontDestroyOnLoad(go);
-			instance = go.AddComponent<UnibillerQueue>();
-		}
-		instance.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, callback));
-	}
-
-	void Update()
-	{
-		int frame = Time.frameCount;
-		List<KeyValuePair<int, Action>> due = pending.FindAll(call => call.Key < frame);
-		pending.RemoveAll(call => call.Key < frame);
-		foreach (KeyValuePair<int, Action> call in due)
-		{
-			call.Value();
-		}
 	}
 }
