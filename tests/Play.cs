@@ -20,6 +20,10 @@ public static class Play
 		Engine.Reset();
 		if (!samePlayer)
 		{
+			if (PrefsPath != null)
+			{
+				File.Delete(PrefsPath);
+			}
 			PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".prefs");
 		}
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsPath);
