@@ -121,6 +121,9 @@ public class MenuTests
 		Play.Click("leftArrow");
 		Assert.Equal(3, PetSelector.petSelector.costumeIndex);
 		Play.Click("noButton");
+		Play.Click(Play.PlayButton);
+		Play.Seconds(0.1f);
+		Assert.Equal(0, Application.loadedLevel);
 		Play.Click(Play.BackButton);
 		Assert.Equal(UIState.PetSelect, Play.Menu.uiState);
 		Assert.Equal(0, PetSelector.petSelector.costumeIndex);

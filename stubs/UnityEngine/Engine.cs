@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, which the host drives: it registers the scene builders, prefabs and resources,
 // loads scenes, and runs one frame per Step in Unity's order: Start, FixedUpdate, physics contacts, Update,
-// coroutines, Invoke, animation, visibility, OnGUI (Repaint), destroys, then a pending scene load.
+// coroutines, Invoke, animation, visibility, OnGUI (Repaint), destroys, then a pending scene load. A builder's objects
+// are filled before any message, as if built inactive; when it returns, those that are active get Awake and OnEnable.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
