@@ -131,16 +131,19 @@ public static class Program
 		ThingMover mover = RunScene.Mover;
 		if (Application.loadedLevel == 1 && pet != null)
 		{
-			List<string> powerUps = new List<string>();
-			foreach (PowerUpEffect effect in (List<PowerUpEffect>)typeof(PlayerController).GetField("powerUps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pet))
-			{
-				powerUps.Add(effect.GetPowerUpType.ToString());
-			}
+			List<PetSelector.PowerUpType> powerUps = ActivePowerUps(pet);
 			status += " | level " + ThingMover.currentLevelType + " | distance " + (mover != null ? (int)mover.distanceCovered : 0) + " | pellets " + pet.coinCount
 				+ " | meter " + Mathf.RoundToInt(pet.GetMeterPercent() * 100f) + "% | state " + (pet.IsFalling() ? "Falling" : pet.collisionState.ToString())
-				+ " | lane " + pet.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) + " | power-ups " + (powerUps.Count > 0 ? string.Join(",", powerUps) : "none")
+				+ " | lane " + pet.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) + " | power-ups " + (powerUps.Count > 0 ? string.Join(",", powerUps.ConvertAll(type => type.ToString())) : "none")
 				+ (pet.dead ? " | dead" : pet.halfDead ? " | tripped" : string.Empty) + (menu != null && menu.uiState == MainMenuUI.UIState.Continue ? " | waiting on continue" : string.Empty);
 		}
 		return status + "]";
+	}
+
+	// The power-ups under way, which the player controller keeps to itself.
+	public static List<PetSelector.PowerUpType> ActivePowerUps(PlayerController pet)
+	{
+		List<PowerUpEffect> effects = (List<PowerUpEffect>)typeof(PlayerController).GetField("powerUps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pet);
+		return effects.ConvertAll(effect => effect.GetPowerUpType);
 	}
 }

@@ -237,16 +237,6 @@ public class RunTests
 		Assert.Equal(0f, pet.meterValue);
 	}
 
-	static List<PetSelector.PowerUpType> ActivePowerUps()
-	{
-		List<PetSelector.PowerUpType> types = new List<PetSelector.PowerUpType>();
-		foreach (PowerUpEffect effect in (List<PowerUpEffect>)typeof(PlayerController).GetField("powerUps", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Play.Pet))
-		{
-			types.Add(effect.GetPowerUpType);
-		}
-		return types;
-	}
-
 	[Fact]
 	public void R4_PickupsOnTheTrackGiveAPowerUpOrATreatAndLeaveTheMeter()
 	{
@@ -269,7 +259,7 @@ public class RunTests
 					}
 					else
 					{
-						Assert.Contains(pickup.Key.powerUpType, ActivePowerUps());
+						Assert.Contains(pickup.Key.powerUpType, Program.ActivePowerUps(Play.Pet));
 						Assert.True(Play.Pet.meterValue >= meter);
 						powerUp = true;
 					}

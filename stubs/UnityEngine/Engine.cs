@@ -140,10 +140,9 @@ namespace UnityEngine
 			return !go.isAsset && building == 0 && !go.destroyed;
 		}
 
-		internal static void Awaken(Component component)
+		internal static void Awaken(Behaviour behaviour)
 		{
-			Behaviour behaviour = (Behaviour)component;
-			if (Live(component.gameObject) && component.gameObject.activeInHierarchy)
+			if (Live(behaviour.gameObject) && behaviour.gameObject.activeInHierarchy)
 			{
 				Enable(behaviour);
 			}
@@ -232,14 +231,10 @@ namespace UnityEngine
 			MethodInfo method;
 			if (!messages.TryGetValue(key, out method))
 			{
-				for (Type t = type; method == null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				for (Type t = type; method == null && typeof(MonoBehaviour).IsAssignableFrom(t) && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
 					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null)
 						?? Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), m => m.Name == message && m.GetParameters().Length == 1);
-				}
-				if (!typeof(MonoBehaviour).IsAssignableFrom(type))
-				{
-					method = null;
 				}
 				messages[key] = method;
 			}
@@ -268,20 +263,7 @@ namespace UnityEngine
 
 		internal static Object FindObjectOfType(Type type)
 		{
-			foreach (GameObject go in objects)
-			{
-				if (!go.destroyed && go.activeInHierarchy)
-				{
-					foreach (Component c in go.components)
-					{
-						if (type.IsInstanceOfType(c) && !c.destroyed)
-						{
-							return c;
-						}
-					}
-				}
-			}
-			return null;
+			return Active<Component>().Find(type.IsInstanceOfType);
 		}
 
 		public static void Step(float seconds)

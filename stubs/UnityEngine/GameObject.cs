@@ -78,7 +78,7 @@ namespace UnityEngine
 			components.Add(component);
 			if (component is Behaviour)
 			{
-				Engine.Awaken(component);
+				Engine.Awaken(component as Behaviour);
 			}
 			return component;
 		}
