@@ -184,6 +184,9 @@ public class MenuTests
 		Play.Click(Play.PlayButton);
 		Play.Start(true);
 		Assert.Equal(PetSelector.PowerUpType.Magnet, PetSelector.selectedPowerUp);
+		OpenOptions("option_critter_select");
+		Play.Click("powerUpSelectionButtonTexture");
+		Assert.Equal(Play.Drawn("select_magnet")[0].rect, Play.Drawn("powerUpSelectionHighlightTexture")[0].rect);
 	}
 
 	static DrawCall PurchaseButton(string upgrade)
@@ -204,10 +207,12 @@ public class MenuTests
 		Play.Run("drag 200 300 200 900");
 		Assert.Equal(top, Play.Drawn("upgrade_meter")[0].rect.y, 2);
 		int[] prices = { 250, 2500, 5000, 10000, 25000 };
+		Rect button = new Rect();
 		for (int level = 1; level <= 5; level++)
 		{
 			int food = GameStats.FoodTotal();
-			Play.Click(PurchaseButton("upgrade_shield").rect);
+			button = PurchaseButton("upgrade_shield").rect;
+			Play.Click(button);
 			Assert.Equal(level, GameStats.GetUpgradeLevel(2));
 			Assert.Equal(food - prices[level - 1], GameStats.FoodTotal());
 			Assert.Equal(level, Play.Drawn("upgradeMarkSheet").FindAll(draw => draw.source.x > 0.6f && draw.source.y == 0f).Count);
@@ -216,6 +221,9 @@ public class MenuTests
 		Play.Click(PurchaseButton("upgrade_meter").rect);
 		Assert.Equal(0, GameStats.GetUpgradeLevel(0));
 		Assert.Equal(0, GameStats.FoodTotal());
+		Unibiller.CreditBalance("Pellets", 50000);
+		Play.Click(button);
+		Assert.Equal(50000, GameStats.FoodTotal());
 		Play.Start(true);
 		Assert.Equal(5, GameStats.GetUpgradeLevel(2));
 	}
@@ -235,6 +243,16 @@ public class MenuTests
 		Play.Seconds(0.1f);
 		Assert.Equal(2, failed);
 		Assert.Equal(0, GameStats.FoodTotal() + GameStats.TreatTotal());
+		Assert.False(PlayerPrefs.HasKey("Purchased"));
+		Unibiller.AnswerNextPurchasePaid();
+		Play.Click("pack_food_small");
+		Play.Seconds(0.1f);
+		Assert.Equal(2, failed);
+		Play.Click("pack_treats_small");
+		Play.Seconds(0.1f);
+		Assert.Equal(3, failed);
+		Play.Start(true);
+		Assert.Equal(1, PlayerPrefs.GetInt("Purchased", 0));
 	}
 
 	[Fact]

@@ -454,8 +454,8 @@ public class GameStats : MonoBehaviour
 			// report.
 			food = PlayerPrefs.GetInt(FOOD_KEY);
 			treats = PlayerPrefs.GetInt(TREAT_KEY);
-			_LoadPowerUpStatus();
 			_LoadPetStatus();
+			_LoadPowerUpStatus();
 			_LoadColor();
 		}
 		else

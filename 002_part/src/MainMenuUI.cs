@@ -1117,6 +1117,7 @@ public class MainMenuUI : PopUpBase
             if (upgradeLevel >= 5)
             {
                 upgradeMarks[upgradeIndex][5].hidden = true;
+                upgradeMarks[upgradeIndex][5].active = false;
             }
             else
             {
