@@ -43,6 +43,11 @@ public static class Program
 		}
 	}
 
+	public static void Wait(float seconds)
+	{
+		Frames(Mathf.RoundToInt(seconds / FrameTime));
+	}
+
 	// Screen pixels from the top left, as the menus draw, to Unity's input coordinates from the bottom left.
 	static Vector3 ScreenPoint(float x, float y)
 	{
@@ -56,7 +61,7 @@ public static class Program
 		switch (word[0])
 		{
 			case "wait":
-				Frames(Mathf.RoundToInt(n[1] / FrameTime));
+				Wait(n[1]);
 				break;
 			case "click":
 				Drag(n[1], n[2], n[1], n[2], 0);

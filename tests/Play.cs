@@ -66,7 +66,7 @@ public static class Play
 
 	public static void Seconds(float seconds)
 	{
-		Program.Frames(Mathf.RoundToInt(seconds / Program.FrameTime));
+		Program.Wait(seconds);
 	}
 
 	public static readonly Vector2 PlayButton = new Vector2(0.5127f, 0.2248f), MenuButton = new Vector2(0.5127f, 0.021f), BackButton = new Vector2(0f, 0.021f);
@@ -92,14 +92,19 @@ public static class Play
 	}
 
 	// The menu's lower buttons share one sheet; its source rectangle tells them apart.
+	static Predicate<DrawCall> SheetButton(Vector2 sheetButton)
+	{
+		return draw => draw.name == "lowerButtonSheet" && Mathf.Abs(draw.source.x - sheetButton.x) < 0.01f && Mathf.Abs(draw.source.y - sheetButton.y) < 0.01f;
+	}
+
 	public static bool Shows(Vector2 sheetButton)
 	{
-		return Drawn("lowerButtonSheet").Exists(draw => Mathf.Abs(draw.source.x - sheetButton.x) < 0.01f && Mathf.Abs(draw.source.y - sheetButton.y) < 0.01f);
+		return Graphics.drawList.Exists(SheetButton(sheetButton));
 	}
 
 	public static void Click(Vector2 sheetButton)
 	{
-		Click(Drawn("lowerButtonSheet").Find(draw => Mathf.Abs(draw.source.x - sheetButton.x) < 0.01f && Mathf.Abs(draw.source.y - sheetButton.y) < 0.01f).rect);
+		Click(Graphics.drawList.Find(SheetButton(sheetButton)).rect);
 	}
 
 	// The numbers the menu drew with its digit sheet, in drawing order: a digit's cell in the sheet tells which it is.

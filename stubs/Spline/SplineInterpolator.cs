@@ -14,26 +14,26 @@ public class SplineInterpolator : MonoBehaviour
 		return Squad(NodeRotations(), timeParam);
 	}
 
-	internal Vector3[] NodePositions()
+	// The children in order, or the object itself when it has none.
+	Transform[] Nodes()
 	{
-		Vector3[] points = new Vector3[Mathf.Max(transform.childCount, 1)];
-		points[0] = transform.position;
+		Transform[] nodes = new Transform[Mathf.Max(transform.childCount, 1)];
+		nodes[0] = transform;
 		for (int i = 0; i < transform.childCount; i++)
 		{
-			points[i] = transform.GetChild(i).position;
+			nodes[i] = transform.GetChild(i);
 		}
-		return points;
+		return nodes;
+	}
+
+	internal Vector3[] NodePositions()
+	{
+		return System.Array.ConvertAll(Nodes(), node => node.position);
 	}
 
 	internal Quaternion[] NodeRotations()
 	{
-		Quaternion[] rotations = new Quaternion[Mathf.Max(transform.childCount, 1)];
-		rotations[0] = transform.rotation;
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			rotations[i] = transform.GetChild(i).rotation;
-		}
-		return rotations;
+		return System.Array.ConvertAll(Nodes(), node => node.rotation);
 	}
 
 	internal static Vector3 Hermite(Vector3[] points, float t)

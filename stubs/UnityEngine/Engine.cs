@@ -299,16 +299,9 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			foreach (Invocation i in invokes.ToArray())
 			{
-				if (i.time <= Time.time && invokes.Remove(i) && !i.target.destroyed)
+				if (i.time <= Time.time && invokes.Remove(i))
 				{
-					try
-					{
-						i.target.GetType().GetMethod(i.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(i.target, null);
-					}
-					catch (TargetInvocationException e)
-					{
-						Debug.LogException(e.InnerException);
-					}
+					SendMessage(i.target, i.methodName);
 				}
 			}
 			foreach (Animator animator in Active<Animator>())

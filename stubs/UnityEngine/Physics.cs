@@ -116,7 +116,7 @@ namespace UnityEngine
 		// The project's layer collision matrix: colliders on two ignored layers never touch.
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{
-			int pair = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+			int pair = LayerPair(layer1, layer2);
 			if (ignore)
 			{
 				ignoredLayers.Add(pair);
@@ -127,9 +127,14 @@ namespace UnityEngine
 			}
 		}
 
+		static int LayerPair(int layer1, int layer2)
+		{
+			return Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+		}
+
 		static bool Ignored(Collider a, Collider b)
 		{
-			return ignoredLayers.Contains(Mathf.Min(a.gameObject.layer, b.gameObject.layer) * 32 + Mathf.Max(a.gameObject.layer, b.gameObject.layer));
+			return ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
 		}
 
 		static List<Collider> Colliders(int layerMask)
