@@ -204,7 +204,7 @@ public class MenuTests
 		float top = Play.Drawn("upgrade_meter")[0].rect.y;
 		Play.Run("drag 200 800 200 500");
 		Assert.True(Play.Drawn("upgrade_meter")[0].rect.y < top);
-		Play.Run("drag 200 300 200 900");
+		Play.Run("drag 200 500 200 900");
 		Assert.Equal(top, Play.Drawn("upgrade_meter")[0].rect.y, 2);
 		int[] prices = { 250, 2500, 5000, 10000, 25000 };
 		Rect button = new Rect();

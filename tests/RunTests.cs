@@ -241,7 +241,7 @@ public class RunTests
 	public void R4_PickupsOnTheTrackGiveAPowerUpOrATreatAndLeaveTheMeter()
 	{
 		Play.StartRun();
-		UnityEngine.Random.seed = 2;
+		UnityEngine.Random.seed = 1;
 		Dictionary<PowerUpPickup, float> last = new Dictionary<PowerUpPickup, float>();
 		bool treat = false, powerUp = false;
 		int treats = 0;

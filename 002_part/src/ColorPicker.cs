@@ -191,6 +191,7 @@ public class ColorPicker : MonoBehaviour
 				selectedTexture = rabbitFurs[color];
 				break;
 			}
+			selectedTextureIndex = color;
 			
 			if (saveSelection)
 			{

@@ -435,6 +435,7 @@ public class MainMenuUI : PopUpBase
             // This first state change loads the banner for the score screen even if the continue
             // screen is then hidden for the delay.
             ChangeUIState(UIState.Continue);
+            mainUI.continueStartTime = Time.time;
             LoadEndScreen(GetEndScreenPath(levelType, petType, deathType));
             if (delay > 0)
             {
@@ -667,9 +668,8 @@ public class MainMenuUI : PopUpBase
         float offsetLimit = Screen.height * 0.02f;
         float deltaOffset = Mathf.Clamp(previousMousePosition.y - mousePosition.y, -offsetLimit, offsetLimit);
 
-        // The clamp and repositioning run once per upgrade row, so the drag is added as many times
-        // as there are rows; an empty list means no scrolling at all.
-        for (int it = 0; it < scrollingUpgrades.Count; it++)
+        // The drag is added once a frame; an empty list means no scrolling at all.
+        if (scrollingUpgrades.Count > 0)
         {
             upgradeScrollOffset = Mathf.Clamp(upgradeScrollOffset + deltaOffset, 0, maxScrollOffset);
             PositionUpgrades(upgradeScrollOffset);
@@ -1873,15 +1873,15 @@ public class MainMenuUI : PopUpBase
     }
 
     /// <summary>
-    /// Scales original to fit fitTo along one axis and centers it; ratio is width over height, so
-    /// division by zero height gives infinity.
+    /// Scales original to fit fitTo along one axis and centers it; ratio is height over width, so
+    /// division by zero width gives infinity.
     /// </summary>
     public Rect FitToRect(Rect original, Rect fitTo)
     {
         float widthDifference = original.width - fitTo.width;
         float heightDifference = original.height - fitTo.height;
 
-        float ratio = original.width / original.height;
+        float ratio = original.height / original.width;
 
         Rect modifiedOriginal = original;
 

@@ -224,6 +224,7 @@ public class MusicManager: MonoBehaviour
 		if(IsMusicManagerAvailable() && musicManager.audioSource != null)
 			{
 			musicManager.audioSource.Stop();
+			musicManager.playState = PlayState.Stopped;
 			}
 		}
 		
@@ -235,12 +236,13 @@ public class MusicManager: MonoBehaviour
 			{
 			if(fadeOut <= 0)
 				{
-				musicManager.audioSource.Stop();
+				StopMusic();
 				}
 			else
 				{
-				// Fading out leaves targetSong unchanged, so the next track played is whatever was
-				// last targeted, or nothing when it is out of range.
+				// No song is targeted, so the music stops once this fade-out ends.
+				musicManager.targetSong = -1;
+				musicManager.fadeOutDuration = fadeOut;
 				musicManager.songStartTime = Time.time;
 				musicManager.playState = PlayState.Fadeout;
 				}

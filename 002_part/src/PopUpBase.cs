@@ -91,16 +91,17 @@ public class PopUpBase : MonoBehaviour {
 				if (heldButton != null) {
 					heldButton.Release(false);
 				}
-				pressedButton = null;
-				heldButton = null;
 				// After a drag, the button under the finger gets a release in its area, so lifting
-				// over a new button fires its release-in-area callback.
+				// over a new button fires its release-in-area callback; the pressed button had its own.
 				foreach (Button button in this.buttons) {
 					if (button.Area.Contains(mousePosition) && button.active) {
-						button.Release(true);
+						if (button != pressedButton)
+							button.Release(true);
 						break;
 					} 
 				}
+				pressedButton = null;
+				heldButton = null;
 			} else if (Input.GetMouseButton(0)) { // if still holding
 				foreach (Button button in this.buttons) {
 					if (!button.active)
@@ -138,10 +139,8 @@ public class PopUpBase : MonoBehaviour {
 					} else if (eventState == HoldEvent.OnHoldExit) {
 						if (button == heldButton) {
 							heldButton.Release(false);
-							heldButton = null;
-						}
-						if (heldButton != null) {
 							heldButton.HoldExit();
+							heldButton = null;
 						}
 					}
 				}

@@ -1361,9 +1361,8 @@ public class ThingMover : MonoBehaviour
 	{
 		if(availableSections.Count > 0)
 		{
-			// The int Range excludes its upper bound, so the last pooled section is never picked
-			// here.
-			int randomSection = UnityEngine.Random.Range(0, availableSections.Count - 1);
+			// The int Range excludes its upper bound, so any pooled section can be picked here.
+			int randomSection = UnityEngine.Random.Range(0, availableSections.Count);
 			if(preventTurns && availableSections[randomSection].sectionType != Section.SectionType.Straight)
 			{
 				for(int i = 0; i < availableSections.Count; i++)
