@@ -131,7 +131,7 @@ public class GameStats : MonoBehaviour
 	/// </summary>
 	public static void CreateGameStats()
 	{
-		GameObject prefab = (GameObject)Resources.Load<GameObject>(GameStats.resourceName);
+		GameObject prefab = Resources.Load<GameObject>(GameStats.resourceName);
 		if (prefab != null)
 		{
 			GameObject newGameStatsGO = GameObject.Instantiate (prefab) as GameObject;

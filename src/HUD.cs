@@ -75,7 +75,7 @@ public class HUD : MonoBehaviour
 		thingMover = FindObjectOfType(typeof(ThingMover)) as ThingMover;
 
 		//	calculate all Rects first
-		float textureAspect = (float)meterTex.height / (float)meterTex.width;
+		float textureAspect = (float)meterTex.height / meterTex.width;
 		float barWidth = Screen.width * 0.2f ;
 		meterRect = new Rect(0f, 0f, barWidth, barWidth * textureAspect);
 		powerUpRect = new Rect(0f, 0f, barWidth, barWidth);
@@ -116,7 +116,7 @@ public class HUD : MonoBehaviour
 		wheelRect.x = Screen.width - (wheelRect.width * 0.5f);
 		wheelRect.y = wheelRect.height * -0.5f;
 
-		Vector3 powerUpCenter = (Vector3)powerUpRect.center;
+		Vector3 powerUpCenter = powerUpRect.center;
 		// GUI rects measure y from the top and screen points from the bottom, so y is flipped
 		// before casting the ray.
 		powerUpCenter.y = Screen.height - powerUpCenter.y;

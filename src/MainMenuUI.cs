@@ -1046,7 +1046,7 @@ public class MainMenuUI : PopUpBase
     Rect GetFreeDescriptionSourceFromIndex(int index)
     {
         index = (index + 2) % 4;
-        Rect sourceRect = new Rect((index % 2) * 0.5f, 0.5f - (int)(index / 2) * 0.5f, 0.5f, 0.5f);
+        Rect sourceRect = new Rect((index % 2) * 0.5f, 0.5f - (index / 2) * 0.5f, 0.5f, 0.5f);
         return sourceRect;
     }
 
@@ -1056,7 +1056,7 @@ public class MainMenuUI : PopUpBase
     /// </summary>
     Rect GetUpgradeDescriptionSourceFromIndex(int index)
     {
-        Rect sourceRect = new Rect((int)(index / 3) * 0.5f, 0.75f - (index % 3) * 0.25f, 0.5f, 0.25f);
+        Rect sourceRect = new Rect((index / 3) * 0.5f, 0.75f - (index % 3) * 0.25f, 0.5f, 0.25f);
         return sourceRect;
     }
 
@@ -1075,14 +1075,14 @@ public class MainMenuUI : PopUpBase
         }
         // Cells form a 3 column grid of quarter-height rows counted down from the top, e.g. level
         // 4 is column 1, row 1 at y 0.5.
-        Rect sourceRect = new Rect((upgradeLevel % 3) * 0.3333f, 0.75f - (int)(upgradeLevel / 3) * 0.25f, 0.3333f, 0.25f);
+        Rect sourceRect = new Rect((upgradeLevel % 3) * 0.3333f, 0.75f - (upgradeLevel / 3) * 0.25f, 0.3333f, 0.25f);
         return sourceRect;
     }
 
     Rect GetUpgradePurchaseSource(int index)
     {
         // Two cells per row, four rows from the top; index 0..7 covers the sheet.
-        Rect sourceRect = new Rect((index % 2) * 0.5f, 0.75f - (int)(index / 2) * 0.25f, 0.5f, 0.25f);
+        Rect sourceRect = new Rect((index % 2) * 0.5f, 0.75f - (index / 2) * 0.25f, 0.5f, 0.25f);
         return sourceRect;
     }
 
@@ -1135,7 +1135,7 @@ public class MainMenuUI : PopUpBase
             // Small digits are 1/32 wide cells on one sheet row; large digits form a 5 by 2 block
             // in the right half.
             numberCharacterSources[it] = new Rect(it * 0.03125f, 0.21875f, 0.03125f, 0.03125f);
-            numberCharacterLargeSources[it] = new Rect((it % 5) * 0.1f + 0.5f, 0.125f + (int)(it / 5) * -0.125f, 0.1f, 0.125f);
+            numberCharacterLargeSources[it] = new Rect((it % 5) * 0.1f + 0.5f, 0.125f + (it / 5) * -0.125f, 0.1f, 0.125f);
         }
     }
 

@@ -119,8 +119,7 @@ public class PetSelector : MonoBehaviour {
 
 		if(!MusicManager.IsMusicManagerAvailable())
 		{
-			bool result = MusicManager.CreateMusicManager();
-			if(result)
+			if(MusicManager.CreateMusicManager())
 			{
 				MusicManager.PlaySong(0, 2.0f);
 			}

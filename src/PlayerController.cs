@@ -272,7 +272,6 @@ public class PlayerController : MonoBehaviour {
         }
     }
     public static void AttachItem(Costume.CostumePiece item, Transform parentObject) {
-        Transform petTransform = null;
         PlayerController pc = parentObject.GetComponent<PlayerController>();
         AttachmentPoint[] slots = pc != null ? pc.equipSlots : parentObject.GetComponentsInChildren<AttachmentPoint>();
         for (int i = 0; i < slots.Length; i++) {
@@ -460,8 +459,7 @@ public class PlayerController : MonoBehaviour {
         
         // Tilt drives lateral position directly each frame, with no smoothing here. 0 maps to
         // leftX and 1 to rightX.
-        float roll = 1 - GyroManager.gyroManager.GetRoll();
-        xPercent = roll;
+        xPercent = 1 - GyroManager.gyroManager.GetRoll();
     }
     void HandlePositioning() {
 		Vector3 start = transform.right * leftX;
@@ -838,8 +836,7 @@ public class PlayerController : MonoBehaviour {
             return 0;
         }
         else {
-            float amount = turnPoint.position.z - transform.position.z;
-            return amount;
+            return turnPoint.position.z - transform.position.z;
         }
     }
     public void TurnFinished() {
@@ -874,7 +871,7 @@ public class PlayerController : MonoBehaviour {
         stateStart = Time.time;
     }
 	private float GetMeterRateIncrease() {
-		return (float)GameStats.GetUpgradeLevel (0) * 0.2f + 1f;
+		return GameStats.GetUpgradeLevel (0) * 0.2f + 1f;
 	}
     void OnCollisionEnter(Collision collision) {
         Collider col = collision.collider;

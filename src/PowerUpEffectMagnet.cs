@@ -25,8 +25,6 @@ public class PowerUpEffectMagnet : PowerUpEffect {
 	}
 	
 	public override void Update () {
-		float frac = 0.0f;
-		
 		if (Finished) 
 			return;
 		

@@ -54,8 +54,6 @@ public class PowerUpEffectShield : PowerUpEffect {
 	}
 	
 	public override void Update () {
-		float frac = 0.0f;
-		
 		if (Finished) 
 			return;
 		

@@ -50,7 +50,7 @@ public class PowerUpPickup : MonoBehaviour {
 				int powerIndex = (int)newType;
 				if(powerIndex >= 0 && powerIndex < textures.Length)
 				{
-					subRenderer.material.mainTexture = textures[(int)newType];
+					subRenderer.material.mainTexture = textures[powerIndex];
 				}else{
 					Debug.LogError("Powerup type out of tex range");
 				}

@@ -183,7 +183,6 @@ public class Section : MonoBehaviour
 
     public void Reset()
     {
-        sectionsSinceTurn = sectionsSinceTurn;
         touched = false;
         for (int i = 0; i < animatedProps.Length; i++)
         {

@@ -1474,8 +1474,7 @@ public class ThingMover : MonoBehaviour
     {
         if(c.CompareTag("Section") || c.CompareTag("OneShot"))
 		{
-			Section section = c.GetComponent<Section>();
-			EnterSection(section);
+			EnterSection(c.GetComponent<Section>());
 		}
     }
 

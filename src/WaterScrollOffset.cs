@@ -17,7 +17,7 @@ public partial class WaterScrollOffset : MonoBehaviour
 				// and 8s it's (2,2).
 				this.renderer.material.mainTextureOffset = new Vector2(this.scrollSpeedx * Time.time, this.scrollSpeedy * Time.time);
 		}
-		public new virtual void Main()
+		public virtual void Main()
 		{
 		}
 }
