@@ -99,30 +99,30 @@ public class FallingPetController : MonoBehaviour {
     }
 
     void HandlePositioning() {
-        float xMore = GetMoveDistance();
+        float moveDistance = GetMoveDistance();
         // Position is rebuilt from the origin each frame, so the sideways offset never
         // accumulates.
         pet.position = new Vector3(0, GetHeight(), 0);
 
-        Vector3 leftSide = pet.right * -xMore;
-        Vector3 rightSide = pet.right * xMore;
+        Vector3 leftSide = pet.right * -moveDistance;
+        Vector3 rightSide = pet.right * moveDistance;
         // xPercent 0.5 keeps the pet centred; 0 or 1 shifts it by the full current move distance
         // to one side.
         pet.position += Vector3.Lerp(leftSide, rightSide, xPercent);
         
-        // Uses the same xMore for depth so both axes shrink together as the fall ends.
-        Vector3 forwardSide = pet.forward * xMore;
-        Vector3 backSide = -pet.forward * xMore;
+        // Uses the same moveDistance for depth so both axes shrink together as the fall ends.
+        Vector3 forwardSide = pet.forward * moveDistance;
+        Vector3 backSide = -pet.forward * moveDistance;
         pet.position += Vector3.Lerp(forwardSide, backSide, zPercent);
 
         PositionCamera();
     }
 
     public void PositionCamera() {
-        Vector3 pposition = PlayerController.playerController.transform.position;
+        Vector3 playerPosition = PlayerController.playerController.transform.position;
 
         Vector3 dest = 
-            PlayerController.playerController.cameraFallPosition.position - pposition;
+            PlayerController.playerController.cameraFallPosition.position - playerPosition;
          // Camera holds at the pet for the first 5% of t, then moves out to the fall offset by t =
          // 0.1.
          float camT = Mathf.Clamp01((t - .05f) / .05f);

@@ -472,11 +472,11 @@ public class GameStats : MonoBehaviour
 			{
 				// The pet stored as SELECTED is also applied to the selector, together with the
 				// one saved costume index, which is shared by all pets.
-				int unlocked = PlayerPrefs.GetInt(PET_KEY + i.ToString());
-				petUnlockStatus[i] = unlocked > 0;
+				int status = PlayerPrefs.GetInt(PET_KEY + i.ToString());
+				petUnlockStatus[i] = status > 0;
 				int costumeIndex = GameStats.GetCostumeSelection();
 	
-				if (unlocked >= SELECTED && PetSelector.petSelector)
+				if (status >= SELECTED && PetSelector.petSelector)
 				{
 					PetSelector.petSelector.SelectPet(i, false);
 					
@@ -540,11 +540,11 @@ public class GameStats : MonoBehaviour
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				int unlocked = PlayerPrefs.GetInt(POWERUP_STATUS_KEY + i.ToString());
-				powerUpUnlockStatus[i] = unlocked > 0;
+				int status = PlayerPrefs.GetInt(POWERUP_STATUS_KEY + i.ToString());
+				powerUpUnlockStatus[i] = status > 0;
 				
 				// If several slots read SELECTED, the last one wins.
-				if (unlocked >= SELECTED)
+				if (status >= SELECTED)
 				{
 					PetSelector.selectedPowerUp = (PetSelector.PowerUpType)i;
 					MainMenuUI.SelectPowerUp(PetSelector.selectedPowerUp);

@@ -18,10 +18,10 @@ public class LevelAssets : MonoBehaviour
         string levelName = levelType.ToString() + "LevelAssets";
         LevelAssetCollection levelAssets = null;
 
-        GameObject gameObject = Resources.Load(levelName) as GameObject;
-        if (gameObject != null)
+        GameObject prefab = Resources.Load(levelName) as GameObject;
+        if (prefab != null)
         {
-            levelAssets = gameObject.GetComponent<LevelAssetCollection>();
+            levelAssets = prefab.GetComponent<LevelAssetCollection>();
         }
         else
         {

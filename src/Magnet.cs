@@ -22,21 +22,21 @@ public class Magnet : MonoBehaviour
 
 	void Update()
 	{
-		int coinCheck = 0;
+		int coinIndex = 0;
 		// The index advances only when a coin is kept, because RemoveAt shifts the next coin into
 		// the same slot.
-		while (coinCheck < pulledCoins.Count)
+		while (coinIndex < pulledCoins.Count)
 		{
-			if (pulledCoins[coinCheck].gameObject.activeSelf)
+			if (pulledCoins[coinIndex].gameObject.activeSelf)
 			{
-				pulledCoins[coinCheck].transform.position = Vector3.MoveTowards(pulledCoins[coinCheck].transform.position, 
+				pulledCoins[coinIndex].transform.position = Vector3.MoveTowards(pulledCoins[coinIndex].transform.position, 
 				                                                                PlayerController.playerController.transform.position, 
 				                                                                15*Time.deltaTime);
-				++coinCheck;
+				++coinIndex;
 			}
 			else
 			{
-				pulledCoins.RemoveAt(coinCheck);
+				pulledCoins.RemoveAt(coinIndex);
 			}
 		}
 		// After deactivation the object stays active until every pulled coin has been deactivated.

@@ -180,8 +180,8 @@ public class MainMenuUI : PopUpBase
     public static bool CreateMenuUI()
     {
         GameObject uiPrefab = Resources.Load(resourcePath) as GameObject;
-        GameObject _gameObject = (GameObject)Instantiate(uiPrefab);
-        mainUI = _gameObject.GetComponent<MainMenuUI>();
+        GameObject menuObject = (GameObject)Instantiate(uiPrefab);
+        mainUI = menuObject.GetComponent<MainMenuUI>();
         if (mainUI)
         {
             mainUI.Initialize();
@@ -649,8 +649,8 @@ public class MainMenuUI : PopUpBase
             case UIState.Continue:
                 // The ratio is clamped to 0..1, so reaching 1 means continueDuration seconds have
                 // passed since the reveal.
-                float time = Mathf.Clamp01((Time.time - continueStartTime) / (continueDuration));
-                if (time >= 1f)
+                float ratio = Mathf.Clamp01((Time.time - continueStartTime) / (continueDuration));
+                if (ratio >= 1f)
                 {
                     ProcedeToScore();
                 }
@@ -697,54 +697,54 @@ public class MainMenuUI : PopUpBase
         newButton.layer = GUILAYER_TITLE | GUILAYER_OPTIONS | GUILAYER_PETSELECT | GUILAYER_FREE | GUILAYER_CREDITS | GUILAYER_UPGRADES | GUILAYER_CUSTOMIZE | GUILAYER_POWERUPSELECT;
         buttons.Add(newButton);
 
-        float playButtonRectWidth = 3.5f * height;
-        Rect playButtonRect = new Rect((Screen.width - playButtonRectWidth) * 0.5f, centeredButtonRect.y, playButtonRectWidth, centeredButtonRect.height);
-        newButton = new Button(playButtonRect, null, null, lowerButtonSheet);
+        float buttonWidth = 3.5f * height;
+        Rect buttonRect = new Rect((Screen.width - buttonWidth) * 0.5f, centeredButtonRect.y, buttonWidth, centeredButtonRect.height);
+        newButton = new Button(buttonRect, null, null, lowerButtonSheet);
         newButton.SetSourceRect(lowerButtonSheetSources[(int)LowerButtons.Resume]);
         newButton.layer = GUILAYER_PAUSE;
         buttons.Add(newButton);
 
-        playButtonRectWidth = 4.2865853f * height;
-        playButtonRect = new Rect((Screen.width - playButtonRectWidth) * 0.5f, centeredButtonRect.y, playButtonRectWidth, centeredButtonRect.height);
-        newButton = new Button(playButtonRect, null, null, lowerButtonSheet);
+        buttonWidth = 4.2865853f * height;
+        buttonRect = new Rect((Screen.width - buttonWidth) * 0.5f, centeredButtonRect.y, buttonWidth, centeredButtonRect.height);
+        newButton = new Button(buttonRect, null, null, lowerButtonSheet);
         newButton.SetSourceRect(lowerButtonSheetSources[(int)LowerButtons.Upgrades]);
         // This upgrades button is built but not added to the buttons list, so it never shows.
         newButton.layer = GUILAYER_SCORE;
 
-        playButtonRectWidth = 4.1666665f * height * 1.5f;
-        playButtonRect = new Rect((Screen.width - playButtonRectWidth) * 0.5f, centeredButtonRect.y - centeredButtonRect.height * 1.8f, playButtonRectWidth, centeredButtonRect.height * 1.5f);
-        newButton = new Button(playButtonRect, StartPlaying, null, playAgainButtonTexture);
+        buttonWidth = 4.1666665f * height * 1.5f;
+        buttonRect = new Rect((Screen.width - buttonWidth) * 0.5f, centeredButtonRect.y - centeredButtonRect.height * 1.8f, buttonWidth, centeredButtonRect.height * 1.5f);
+        newButton = new Button(buttonRect, StartPlaying, null, playAgainButtonTexture);
         newButton.layer = GUILAYER_SCORE;
         buttons.Add(newButton);
-        playButtonRectWidth = 2f * height * 3f;
-        playButtonRect = new Rect((Screen.width - playButtonRectWidth) * 0.5f, Screen.height * 0.3f, playButtonRectWidth, centeredButtonRect.height * 3f);
-        newButton = new Button(playButtonRect, null, null, continueTitle);
+        buttonWidth = 2f * height * 3f;
+        buttonRect = new Rect((Screen.width - buttonWidth) * 0.5f, Screen.height * 0.3f, buttonWidth, centeredButtonRect.height * 3f);
+        newButton = new Button(buttonRect, null, null, continueTitle);
         newButton.layer = GUILAYER_CONTINUE;
         buttons.Add(newButton);
 
         // The meter sits just under the continue title, 1.1 title heights down, with a height a
         // quarter of its width.
-        continueMeterRect = playButtonRect;
+        continueMeterRect = buttonRect;
         continueMeterRect.y += continueMeterRect.height * 1.1f;
         continueMeterRect.height = continueMeterRect.width * 0.25f;
 
-        playButtonRectWidth = 1.4895834f * height * 1.5f;
-        playButtonRect = new Rect(Screen.width * 0.5f - playButtonRectWidth * 1.125f, continueMeterRect.yMax, playButtonRectWidth, height * 1.5f);
-        newButton = new Button(playButtonRect, ContinueRun, null, yesButton);
+        buttonWidth = 1.4895834f * height * 1.5f;
+        buttonRect = new Rect(Screen.width * 0.5f - buttonWidth * 1.125f, continueMeterRect.yMax, buttonWidth, height * 1.5f);
+        newButton = new Button(buttonRect, ContinueRun, null, yesButton);
         newButton.layer = GUILAYER_CONTINUE;
         buttons.Add(newButton);
-        playButtonRect.x += playButtonRect.width * 1.25f;
-        newButton = new Button(playButtonRect, ProcedeToScore, null, noButton);
+        buttonRect.x += buttonRect.width * 1.25f;
+        newButton = new Button(buttonRect, ProcedeToScore, null, noButton);
         newButton.layer = GUILAYER_CONTINUE;
         buttons.Add(newButton);
 
-        playButtonRectWidth = 4.1666665f * height * 1.5f;
-        playButtonRect = new Rect((Screen.width - playButtonRectWidth) * 0.5f, Screen.height * 0.2f, playButtonRectWidth, centeredButtonRect.height * 1.5f);
-        newButton = new Button(playButtonRect, OpenCritterCustomize, null, dressupButtonTexture);
+        buttonWidth = 4.1666665f * height * 1.5f;
+        buttonRect = new Rect((Screen.width - buttonWidth) * 0.5f, Screen.height * 0.2f, buttonWidth, centeredButtonRect.height * 1.5f);
+        newButton = new Button(buttonRect, OpenCritterCustomize, null, dressupButtonTexture);
         newButton.layer = GUILAYER_PETSELECT;
         buttons.Add(newButton);
-        playButtonRect.y -= playButtonRect.height + Screen.height * 0.02f;
-        newButton = new Button(playButtonRect, OpenPowerUpSelect, null, powerUpSelectionButtonTexture);
+        buttonRect.y -= buttonRect.height + Screen.height * 0.02f;
+        newButton = new Button(buttonRect, OpenPowerUpSelect, null, powerUpSelectionButtonTexture);
         newButton.layer = GUILAYER_PETSELECT;
         buttons.Add(newButton);
 
@@ -768,9 +768,9 @@ public class MainMenuUI : PopUpBase
         newButton.layer = GUILAYER_GETMORE;
         buttons.Add(newButton);
 
-        playButtonRectWidth = 3.7317073f * height;
-        playButtonRect = new Rect(centeredButtonRect.x, centeredButtonRect.y, playButtonRectWidth, centeredButtonRect.height);
-        newButton = new Button(playButtonRect, null, null, lowerButtonSheet);
+        buttonWidth = 3.7317073f * height;
+        buttonRect = new Rect(centeredButtonRect.x, centeredButtonRect.y, buttonWidth, centeredButtonRect.height);
+        newButton = new Button(buttonRect, null, null, lowerButtonSheet);
         newButton.SetSourceRect(lowerButtonSheetSources[(int)LowerButtons.Restart]);
         newButton.layer = GUILAYER_PAUSE;
         buttons.Add(newButton);
@@ -821,16 +821,16 @@ public class MainMenuUI : PopUpBase
         // buttons below are placed in.
         SetupMenuOptions();
         float buttonAspect = 1.4895834f;
-        playButtonRect = new Rect(confirmRect.x + confirmRect.width * 0.12f,
+        buttonRect = new Rect(confirmRect.x + confirmRect.width * 0.12f,
             confirmRect.yMax - height * 1.25f, height * 1.25f * buttonAspect, height * 1.25f);
-        newButton = new Button(playButtonRect, AcceptPurchase, null, yesButton);
+        newButton = new Button(buttonRect, AcceptPurchase, null, yesButton);
         // Confirm buttons belong to both the pet and costume layers but start hidden;
         // ShowPurchaseConfirm and ClosePurchaseConfirm toggle them.
         newButton.layer = GUILAYER_PETSELECT | GUILAYER_CUSTOMIZE;
         confirmButtons.Add(newButton);
         buttons.Add(newButton);
-        playButtonRect.x = confirmRect.xMax - playButtonRect.width - confirmRect.width * 0.12f;
-        newButton = new Button(playButtonRect, ClosePurchaseConfirm, null, noButton);
+        buttonRect.x = confirmRect.xMax - buttonRect.width - confirmRect.width * 0.12f;
+        newButton = new Button(buttonRect, ClosePurchaseConfirm, null, noButton);
         newButton.layer = GUILAYER_PETSELECT | GUILAYER_CUSTOMIZE;
         confirmButtons.Add(newButton);
         buttons.Add(newButton);
@@ -1640,12 +1640,12 @@ public class MainMenuUI : PopUpBase
             ClosePurchaseConfirm();
             return;
         }
-        int cIndex = PetSelector.GetPetSelectionIndex();
-        if (cIndex == 1)
+        int petIndex = PetSelector.GetPetSelectionIndex();
+        if (petIndex == 1)
         {
             ShowPurchaseConfirm(5000, PurchaseType.Pet, 1);
         }
-        else if (cIndex == 2)
+        else if (petIndex == 2)
         {
             ShowPurchaseConfirm(25000, PurchaseType.Pet, 2);
         }
@@ -1757,8 +1757,8 @@ public class MainMenuUI : PopUpBase
 
     void DrawPetLock()
     {
-        int costume = PetSelector.GetPetCost(PetSelector.GetPetSelectionIndex());
-        DrawNumber(costume, petLockButton.area.center, petLockButton.area.height * 0.33f, foodIcon, NumberAlignment.Center, false);
+        int petCost = PetSelector.GetPetCost(PetSelector.GetPetSelectionIndex());
+        DrawNumber(petCost, petLockButton.area.center, petLockButton.area.height * 0.33f, foodIcon, NumberAlignment.Center, false);
     }
 
     void DrawPowerUpLocks()

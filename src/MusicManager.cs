@@ -135,10 +135,10 @@ public class MusicManager: MonoBehaviour
 	
 	static public bool CreateMusicManager()
 		{
-		GameObject tempObj = Resources.Load(musicManagerPath) as GameObject;
+		GameObject prefab = Resources.Load(musicManagerPath) as GameObject;
 		// Loads the prefab from Resources; the result is checked only through the static field
 		// afterwards.
-		GameObject instance = (GameObject)Instantiate(tempObj);
+		GameObject instance = (GameObject)Instantiate(prefab);
 		MusicManager manager= instance.GetComponent<MusicManager>();
 		if(manager)
 			{

@@ -446,8 +446,8 @@ public class PlayerController : MonoBehaviour {
                     }
                 }
             }
-            Vector2 tapPosition2 = TouchInputManager.touchInputManager.GetLastSwipeStart();
-            if (HUD.GetMeterRect().Contains(tapPosition2)) {
+            Vector2 swipeStart = TouchInputManager.touchInputManager.GetLastSwipeStart();
+            if (HUD.GetMeterRect().Contains(swipeStart)) {
                 tappedMeter = true;
             }
         }
@@ -1033,10 +1033,10 @@ public class PlayerController : MonoBehaviour {
         MainMenuUI.ShowContinueScreen(ThingMover.currentLevelType, DeathType.Caught, PetSelector.selectedPetType, 1.7f);
     }
     public int GetContinueCost() {
-        int fallSpeedLevel = GameStats.GetUpgradeLevel(1);
+        int continueUpgradeLevel = GameStats.GetUpgradeLevel(1);
         // Each upgrade level of index 1 lowers the cost by one, down to a floor of 1. Continue
         // doubles the base, for example 1, 2, 4, 8; at level 2 these cost 1, 1, 2, 6.
-        int cost = continueBaseCost - fallSpeedLevel;
+        int cost = continueBaseCost - continueUpgradeLevel;
         if (cost < 1)
             cost = 1;
         return cost;

@@ -1246,9 +1246,9 @@ public class ThingMover : MonoBehaviour
 		for(int index = 0; index < numCoins; index++)
 		{
 			float lerpValue = index * lerpStep + startOffset;
-			float sinX = playerController.GetFallWidth(lerpValue);
-			float cosY = playerController.GetFallHeight(lerpValue);
-			SpawnCoin(index%2, new Vector3(sinX * Mathf.Cos(lerpValue * Mathf.PI * 2 * 4), cosY, sinX * Mathf.Sin(lerpValue * Mathf.PI * 2 * 4)), Quaternion.AngleAxis(Mathf.Lerp(0, 360, lerpValue), Vector3.up));
+			float fallWidth = playerController.GetFallWidth(lerpValue);
+			float fallHeight = playerController.GetFallHeight(lerpValue);
+			SpawnCoin(index%2, new Vector3(fallWidth * Mathf.Cos(lerpValue * Mathf.PI * 2 * 4), fallHeight, fallWidth * Mathf.Sin(lerpValue * Mathf.PI * 2 * 4)), Quaternion.AngleAxis(Mathf.Lerp(0, 360, lerpValue), Vector3.up));
 		}
 	}
 
