@@ -33,9 +33,9 @@ public class FallingPetController : MonoBehaviour {
             pet = PlayerController.playerController.transform;
         }
         Vector3 petPosition = pet.position;
-        // Start height of the fall; must match the 42 used by GetHeight so the first frame does
-        // not jump.
-        petPosition.y = 42f;
+        // Start height of the fall, the one GetHeight starts from, so the first frame does not
+        // jump.
+        petPosition.y = FallStageManager.initialFallHeight;
         pet.position = petPosition;
         
     }
@@ -144,11 +144,11 @@ public class FallingPetController : MonoBehaviour {
     }
 
     float GetHeight() {
-        return Mathf.Lerp(42, 0, t);
+        return Mathf.Lerp(FallStageManager.initialFallHeight, 0, t);
     }
 
     public float GetHeight(float T) {
-        return Mathf.Lerp(42, 0, T);
+        return Mathf.Lerp(FallStageManager.initialFallHeight, 0, T);
     }
 
     void HandleInput() {
